@@ -378,6 +378,19 @@ params IDataParameter[] CmdParam)
 		}
 		#endregion
 
+		#region CreateDbAdapter functions
+
+		public static IDataAdapter CreateAdapter(string selectCommandText, IDbConnection conn)
+		{
+			return DBAccessParent.CreateAdapter(selectCommandText, conn);
+		}
+
+		public static IDbCommand CreateCommand(IDataAdapter adapter, BuilderCommandType type)
+		{
+			return DBAccessParent.CreateCommand(adapter, type);
+		}
+		#endregion
+
 		#endregion DAC Functiones
 	}
 }

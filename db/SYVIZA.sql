@@ -1,0 +1,32 @@
+-- SYVIZA 工作流数据库结构 (SQL Server; 也可在 stubs/SqlServer 的替身上运行)
+-- 流程定义与类别
+create table T_E_WF_WorkFlowCatalog (WorkFlowCatalog varchar(50) not null primary key, CatalogName nvarchar(100), WBS varchar(50), PWBS varchar(50) null)
+create table T_E_WF_Define (WorkFlowId varchar(50) not null primary key, WorkFlowName nvarchar(100), WorkFlowCatalog varchar(50), XPDL ntext, WorkFlowImage ntext, IsDel smallint null)
+-- 流程实例
+create table T_E_WF_Instance (InstanceID varchar(50) not null primary key, WorkFlowId varchar(50), WorkFlowProcessID varchar(50), InstanceName nvarchar(200), CreateUser varchar(50), CreateTime datetime, EndTime datetime null, Remark nvarchar(500), XPDL ntext)
+create table T_E_WF_InstanceState (StateID varchar(50) not null primary key, InstanceID varchar(50), StateType int, DealUser varchar(50), DealTime varchar(50))
+create table T_E_WF_InstanceApp (AppName varchar(50) not null, InstanceID varchar(50) not null, AppDataID varchar(50) not null, primary key (InstanceID, AppDataID))
+-- 任务
+create table T_E_WF_Task (TaskID varchar(50) not null primary key, TaskName nvarchar(100), InstanceID varchar(50), ActivityId varchar(50), ArriveTime datetime, CanAssignPerformer smallint, CanRelegateTo smallint, CanHangUp smallint, CanRollBack smallint, CanStopInstance smallint, CanSeeAttachment smallint, CanSeeDealInfo smallint, TaskDefineType varchar(50), TaskType smallint, RollBackFrom varchar(50) null, RollFromTask varchar(50) null, ActivityInRollBackRoute ntext null, FinishTransitionInRollBackRoute ntext null)
+create table T_E_WF_UserTask (UserTaskID varchar(50) not null primary key, TaskID varchar(50), EmployeeID varchar(50), IsTransmit smallint, OrignalTaskID varchar(50) null, InstanceID varchar(50), WorkFlowID varchar(50))
+create table T_E_WF_UserShareTask (ShareUserTaskID varchar(50) not null primary key, TaskID varchar(50), EmployeeID varchar(50), IsApply varchar(10), InstanceID varchar(50), WorkFlowID varchar(50))
+create table T_E_WF_UserDealInfo (DealInfoID varchar(50) not null primary key, TaskID varchar(50), DealUser varchar(50), DealAdvice nvarchar(1000), DealTime datetime, DealType smallint)
+create table T_E_WF_Attachment (AttachmentID varchar(50) not null primary key, DealInfoID varchar(50), TaskID varchar(50), InstanceID varchar(50), AttachmentName nvarchar(200), Content ntext)
+create table T_E_WF_DealUser (InstanceID varchar(50) not null, ActivityID varchar(50) not null, EmployeeID varchar(50) not null, primary key (InstanceID, EmployeeID, ActivityID))
+create table T_E_WF_FinishTransition (InstanceID varchar(50) not null, TransitionID varchar(50) not null, FromActivity varchar(50), EndActivity varchar(50), primary key (InstanceID, TransitionID))
+create table T_E_WF_CurrentActivity (StateID varchar(50) not null primary key, ActivityId varchar(50), InstanceID varchar(50), WorkFlowID varchar(50))
+create table T_E_WF_HandledActivity (HandleId varchar(50) not null primary key, ActivityId varchar(50), TempDataID varchar(50) null, InstanceID varchar(50), WorkFlowID varchar(50))
+-- 表单元数据
+create table T_E_APP_TableInfo (tableid varchar(50) not null primary key, tablename varchar(50), tablenamecn nvarchar(100), formhtml ntext null)
+create table T_E_APP_FieldInfo (fieldid varchar(50) not null primary key, tablename varchar(50), fieldname varchar(50), fieldnamecn nvarchar(100), fieldodr int, fieldtype smallint, fieldlength varchar(20), fieldwidth int null, fieldheight int null, fieldindisp smallint, fieldread smallint, fieldindispstyle smallint, fieldindispstyletxt nvarchar(500) null, fielddvalue nvarchar(500) null, fielddvaluetype smallint not null default 0, fieldkey smallint, fieldrepeat smallint, fieldnull smallint, fieldempty smallint)
+create table T_E_APP_FieldEvent (EventID varchar(50) not null primary key, FieldId varchar(50), EventLanguage smallint, EventType varchar(50), EventScript ntext)
+create table T_E_APP_SubTbl (subid int not null primary key, maintblname varchar(50), subtblname varchar(50))
+create table T_E_APP_TableEventScript (tableid varchar(50) not null primary key, subaddbeforescript ntext null, subaddafterscript ntext null, subdelbeforescript ntext null, subdelafterscript ntext null)
+create table t_e_app_dictionary (tblname varchar(50) not null, OdrId int not null, DictValue nvarchar(100), DictText nvarchar(100), primary key (tblname, OdrId))
+-- 组织机构与人员
+create table T_E_Sys_Employee (EmployeeID varchar(50) not null primary key, EmployeeName nvarchar(50))
+create table T_E_Sys_Department (DeptID varchar(50) not null primary key, DeptName nvarchar(100), DT_WBS varchar(50), DT_PWBS varchar(50))
+create table T_E_Sys_Role (RoleID varchar(50) not null primary key, RoleName nvarchar(50))
+create table T_E_Sys_Dept_Role (DeptID varchar(50) not null, RoleID varchar(50) not null, primary key (DeptID, RoleID))
+create table T_E_Sys_Role_Employee (RoleID varchar(50) not null, EmployeeID varchar(50) not null, RoleEmployeeType int default 0, primary key (RoleID, EmployeeID))
+create table Username (username varchar(50) not null primary key, EmployeeID varchar(50), Orgid varchar(50), gwname nvarchar(50) null)
