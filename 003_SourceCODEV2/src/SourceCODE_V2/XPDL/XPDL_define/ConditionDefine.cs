@@ -34,7 +34,7 @@ namespace SYVIZA.WorkFlow.XPDLDefine
 
 		public override string ToXML()
 		{			
-			return "<Condition Type=\"CONDITION\">" + this.ConditionText + "</Condition>";
+			return "<Condition Type=\"CONDITION\">" + SYVIZA.WorkFlow.XPDL.Utility.XmlTagFilter.toEsc(this.ConditionText) + "</Condition>";
 		}
 	}
 }
