@@ -30,3 +30,4 @@ create table T_E_Sys_Role (RoleID varchar(50) not null primary key, RoleName nva
 create table T_E_Sys_Dept_Role (DeptID varchar(50) not null, RoleID varchar(50) not null, primary key (DeptID, RoleID))
 create table T_E_Sys_Role_Employee (RoleID varchar(50) not null, EmployeeID varchar(50) not null, RoleEmployeeType int default 0, primary key (RoleID, EmployeeID))
 create table Username (username varchar(50) not null primary key, EmployeeID varchar(50), Orgid varchar(50), gwname nvarchar(50) null)
+create table T_E_Sys_Mail (MailID varchar(50) not null primary key, EmployeeID varchar(50), Title nvarchar(200), Content ntext, IsRead smallint, SendDate datetime)

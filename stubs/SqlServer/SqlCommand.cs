@@ -73,6 +73,8 @@ namespace System.Data.SqlClient
 		{
 			//SQLite 语句要在命令释放后才结束;读取器打开时释放命令,由读取器关闭时结束
 			SqliteCommand command = Build();
+			if (!connection.SoleUser)
+				behavior &= ~CommandBehavior.CloseConnection;
 			DbDataReader reader = command.ExecuteReader(behavior);
 			command.Dispose();
 			return reader;

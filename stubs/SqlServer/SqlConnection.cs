@@ -2,6 +2,9 @@
 // 代替 System.Data 中的同名类，把数据保存在 SQLite 文件中（Debian 的 Mono.Data.Sqlite）。
 // 连接字符串保持 SQL Server 的形式：server (Data Source) 是数据库文件所在的文件夹，database (Initial Catalog)
 // 是其中的文件 <database>.db；user 与 password 接受但不使用。
+// SQLite 同时只允许一个连接写入，而 SQL Server 允许另一个连接在其他表上写入：所以同一线程中打开的、指向同一数据库的
+// 连接共用一个 SQLite 连接，另一个连接的语句在已打开的事务中执行，嵌套的事务由 SQLite 连接按层次计数。
+using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
 using Mono.Data.Sqlite;
@@ -13,7 +16,18 @@ namespace System.Data.SqlClient
 		private string connectionString = "";
 		private string database = "";
 		private string dataSource = "";
-		internal readonly SqliteConnection Inner = new SqliteConnection();
+		private string sqliteConnectionString = "";
+		private bool open;
+		internal SqliteConnection Inner;
+
+		private sealed class Shared
+		{
+			public SqliteConnection Connection;
+			public int Users;
+		}
+
+		[ThreadStatic]
+		private static Dictionary<string, Shared> shared;
 
 		public SqlConnection()
 		{
@@ -34,7 +48,7 @@ namespace System.Data.SqlClient
 				builder.ConnectionString = connectionString;
 				dataSource = Item(builder, "server", "data source", "address", "addr");
 				database = Item(builder, "database", "initial catalog");
-				Inner.ConnectionString = "Data Source=" + Path.Combine(dataSource, database + ".db");
+				sqliteConnectionString = "Data Source=" + Path.Combine(dataSource, database + ".db");
 			}
 		}
 
@@ -52,7 +66,7 @@ namespace System.Data.SqlClient
 		public override string Database { get { return database; } }
 		public override string DataSource { get { return dataSource; } }
 		public override string ServerVersion { get { return Inner.ServerVersion; } }
-		public override ConnectionState State { get { return Inner.State; } }
+		public override ConnectionState State { get { return open && Inner.State == ConnectionState.Open ? ConnectionState.Open : ConnectionState.Closed; } }
 
 		public override void ChangeDatabase(string databaseName)
 		{
@@ -62,14 +76,43 @@ namespace System.Data.SqlClient
 		//WAL 模式下其他连接的读取不会被未提交的事务阻塞
 		public override void Open()
 		{
-			Inner.Open();
-			using (SqliteCommand pragma = new SqliteCommand("PRAGMA journal_mode=WAL", Inner))
-				pragma.ExecuteNonQuery();
+			if (open)
+				throw new InvalidOperationException("The connection was not closed.");
+			if (shared == null)
+				shared = new Dictionary<string, Shared>();
+			Shared s;
+			//读取器以 CloseConnection 关闭的 SQLite 连接不再使用
+			if (!shared.TryGetValue(sqliteConnectionString, out s) || s.Connection.State != ConnectionState.Open)
+			{
+				s = new Shared();
+				s.Connection = new SqliteConnection(sqliteConnectionString);
+				s.Connection.Open();
+				using (SqliteCommand pragma = new SqliteCommand("PRAGMA journal_mode=WAL", s.Connection))
+					pragma.ExecuteNonQuery();
+				shared[sqliteConnectionString] = s;
+			}
+			s.Users++;
+			Inner = s.Connection;
+			open = true;
 		}
 
 		public override void Close()
 		{
-			Inner.Close();
+			if (!open)
+				return;
+			open = false;
+			Shared s;
+			if (shared != null && shared.TryGetValue(sqliteConnectionString, out s) && s.Connection == Inner && --s.Users == 0)
+			{
+				shared.Remove(sqliteConnectionString);
+				s.Connection.Close();
+			}
+		}
+
+		//只有这个连接在用 SQLite 连接时，读取器关闭才可以关闭它
+		internal bool SoleUser
+		{
+			get { return shared[sqliteConnectionString].Users == 1; }
 		}
 
 		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
@@ -87,7 +130,7 @@ namespace System.Data.SqlClient
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
-				Inner.Dispose();
+				Close();
 			base.Dispose(disposing);
 		}
 	}

@@ -2544,7 +2544,7 @@ namespace SYVIZA.WorkFlow.Engine
 						string className =activity.GetExtendedAttributes().GetExtendedAttributeByName("DefineType").GetNodeByName("DllInfo").GetAttribute("ClassName");
 						string methodName =activity.GetExtendedAttributes().GetExtendedAttributeByName("DefineType").GetNodeByName("DllInfo").GetAttribute("MethodName");
 		
-						Assembly clsAssembly=Assembly.LoadFile(filePath+@"\"+fileName);
+						Assembly clsAssembly=Assembly.LoadFile(System.IO.Path.Combine(filePath,fileName));
 						
 						BindingFlags infoFlags= BindingFlags.Instance|BindingFlags.Static|BindingFlags.Public;
 
@@ -2830,7 +2830,7 @@ namespace SYVIZA.WorkFlow.Engine
                         string className = activity.GetExtendedAttributes().GetExtendedAttributeByName("DefineType").GetNodeByName("DllInfo").GetAttribute("ClassName");
                         string methodName = activity.GetExtendedAttributes().GetExtendedAttributeByName("DefineType").GetNodeByName("DllInfo").GetAttribute("MethodName");
 
-                        Assembly clsAssembly = Assembly.LoadFile(filePath + @"\" + fileName);
+                        Assembly clsAssembly = Assembly.LoadFile(System.IO.Path.Combine(filePath, fileName));
 
                         BindingFlags infoFlags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public;
 

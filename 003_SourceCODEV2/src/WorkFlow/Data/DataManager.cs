@@ -380,7 +380,7 @@ namespace SYVIZA.WorkFlow.Engine
 				//更新数据集到数据库中
 				try
 				{
-					DAC.UpdateDataset(deleteCommand,insertCommand,updateCommand, dataSet, tableName);
+					DAC.UpdateDataset(insertCommand,deleteCommand,updateCommand, dataSet, tableName);
 					trans.Commit();
 					return true;
 				}
@@ -405,7 +405,7 @@ namespace SYVIZA.WorkFlow.Engine
 				deleteCommand.Transaction = this.Transaction;
 				insertCommand.Transaction = this.Transaction;
 				//更新数据集到数据库中
-				DAC.UpdateDataset(deleteCommand,insertCommand,updateCommand, dataSet, tableName);
+				DAC.UpdateDataset(insertCommand,deleteCommand,updateCommand, dataSet, tableName);
 
 				return true;
 			}

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections;
-using SYVIZA.WorkFlow.XPDLSchema;
 using SYVIZA.WorkFlow.Engine;
 using SYVIZA.DB;
 
