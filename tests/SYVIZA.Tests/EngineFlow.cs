@@ -1,0 +1,95 @@
+using System;
+using System.Data;
+using System.IO;
+using SYVIZA.DB;
+using SYVIZA.SystemFramework;
+using SYVIZA.WorkFlow.Engine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SYVIZA.Tests
+{
+	//引擎测试：配置文件中的数据库每次重新建立，加入人员、部门、角色和一张应用表；流程按设计器的 XPDL 形式写出
+	public static class EngineFlow
+	{
+		public static string Reset()
+		{
+			string folder = ApplicationConfiguration.WorkFlowDllPath;
+			if (Directory.Exists(folder))
+				Directory.Delete(folder, true);
+			Directory.CreateDirectory(folder);
+			string cs = ApplicationConfiguration.ConnectionString;
+			DAC.ExecuteNonQuery(cs, CommandType.Text, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SYVIZA.sql")));
+			DAC.ExecuteNonQuery(cs, CommandType.Text,
+				"insert T_E_Sys_Employee (EmployeeID,EmployeeName) values ('e1','张一') insert T_E_Sys_Employee (EmployeeID,EmployeeName) values ('e2','张二') "
+				+ "insert T_E_Sys_Employee (EmployeeID,EmployeeName) values ('e3','张三') insert T_E_Sys_Employee (EmployeeID,EmployeeName) values ('e4','张四') "
+				+ "insert T_E_Sys_Department (DeptID,DeptName,DT_WBS,DT_PWBS) values ('d1','财务部','01','0') "
+				+ "insert Username (username,EmployeeID,Orgid) values ('e3','e3','d1') insert Username (username,EmployeeID,Orgid) values ('e4','e4','d2') "
+				+ "insert T_E_Sys_Role (RoleID,RoleName) values ('r1','经理') insert T_E_Sys_Role_Employee (RoleID,EmployeeID,RoleEmployeeType) values ('r1','e2',0) "
+				+ "create table T_App_Leave (autoid int identity(1,1) primary key, username varchar(50), orgcode varchar(50), Days int, Reason nvarchar(100), WorkFlowEnd int default 0)");
+			return cs;
+		}
+
+		//活动：类型、处理人、分支与合并类型（"" 为不写），DefineType 的子元素，是否自动完成，NeedMail
+		public static string Activity(string id, string type, string performer, string split, string join, string define = "", bool automatic = false, bool needMail = false, string tool = "模式1")
+		{
+			string restriction = (split == "" ? "" : "<Split Type=\"" + split + "\"/>") + (join == "" ? "" : "<Join Type=\"" + join + "\"/>");
+			string xml = "<Activity Id=\"" + id + "\" Name=\"节点" + id + "\"><Implementation><Tool Id=\"" + tool + "\" Type=\"APPLICATION\"/></Implementation>"
+				+ "<FinishMode>" + (automatic ? "<Automatic/>" : "<Manual/>") + "</FinishMode><Performer>" + performer + "</Performer>"
+				+ "<TransitionRestrictions><TransitionRestriction>" + restriction + "</TransitionRestriction></TransitionRestrictions><ExtendedAttributes>";
+			foreach (string name in new string[] { "CanRelegateTo", "CanRollBack", "CanHangUp", "CanTerminate", "OperType", "CanSeeAttachment", "CanSeeDealInfo" })
+				xml += "<ExtendedAttribute Name=\"" + name + "\" Value=\"True\"/>";
+			xml += "<ExtendedAttribute Name=\"NeedMail\" Value=\"" + (needMail ? "True" : "False") + "\"/>";
+			xml += "<ExtendedAttribute Name=\"ActivityType\" Value=\"" + type + "\"/>";
+			xml += "<ExtendedAttribute Name=\"DefineType\"><DefineType Value=\"0\"/><PerCount Value=\"\"/><PersonCount Value=\"0\"/>" + define + "</ExtendedAttribute>";
+			return xml + "</ExtendedAttributes></Activity>";
+		}
+
+		public static string Transition(string id, string from, string to, string type = "CONDITION", string text = "")
+		{
+			return "<Transition Id=\"" + id + "\" Name=\"转移" + id + "\" From=\"" + from + "\" To=\"" + to + "\"><Condition Type=\"" + type + "\">" + text + "</Condition><Description/><ExtendedAttributes/></Transition>";
+		}
+
+		//保存到 T_E_WF_Define，流程过程的 Id 为 "1"
+		public static string Define(string activities, string transitions)
+		{
+			string xpdl = "<?xml version=\"1.0\" encoding=\"utf-8\"?><Package Id=\"pkg\" Name=\"pkg\"><WorkflowProcesses><WorkflowProcess Id=\"1\" Name=\"请假\">"
+				+ "<Applications><Application Id=\"模式1\"><FormalParameters><FormalParameter Id=\"T_App_Leave.Days\" Mode=\"OUT\" description=\"天数\"/></FormalParameters></Application></Applications>"
+				+ "<Activities>" + activities + "</Activities><VirtualActivities/><Transitions>" + transitions + "</Transitions><VirtualTransitions/>"
+				+ "<ExtendedAttributes><ExtendedAttribute Name=\"TableForms\"><TableForm Id=\"1\" cName=\"请假单\">T_App_Leave</TableForm></ExtendedAttribute></ExtendedAttributes>"
+				+ "</WorkflowProcess></WorkflowProcesses></Package>";
+			string id = Guid.NewGuid().ToString();
+			IDataParameter p = DAC.CreateParameter();
+			p.ParameterName = "@xpdl";
+			p.Value = xpdl;
+			DAC.ExecuteNonQuery(ApplicationConfiguration.ConnectionString, CommandType.Text, "insert into T_E_WF_Define (WorkFlowId,WorkFlowName,WorkFlowCatalog,XPDL) values ('" + id + "','请假','c1',@xpdl)", new IDataParameter[] { p });
+			return id;
+		}
+
+		//新建并开始实例，附上一行应用表数据
+		public static Task Start(string workflowID, string creator, int days)
+		{
+			DriverEngine engine = new DriverEngine();
+			Instance instance = engine.NewWorkFlowInstance("请假" + days, creator, workflowID, "1", "");
+			string cs = ApplicationConfiguration.ConnectionString;
+			object autoid = DAC.ExecuteScalar(cs, CommandType.Text, "insert T_App_Leave (username,orgcode,Days,Reason) values ('" + creator + "','d1'," + days + ",'事假') select @@identity");
+			DAC.ExecuteNonQuery(cs, CommandType.Text, "insert T_E_WF_InstanceApp (AppName,InstanceID,AppDataID) values ('T_App_Leave','" + instance.InstanceID + "','" + autoid + "')");
+			return engine.StartWorkFlowInstance(instance);
+		}
+
+		public static object Scalar(string sql)
+		{
+			return DAC.ExecuteScalar(ApplicationConfiguration.ConnectionString, CommandType.Text, sql);
+		}
+
+		public static string UserTasks(string instanceID)
+		{
+			DataTable t = DAC.ExecuteDataset(ApplicationConfiguration.ConnectionString, CommandType.Text, "select EmployeeID from T_E_WF_UserTask where InstanceID='" + instanceID + "' order by EmployeeID").Tables[0];
+			string s = "";
+			foreach (DataRow r in t.Rows)
+				s += (s == "" ? "" : ",") + r[0];
+			return s;
+		}
+	}
+}
