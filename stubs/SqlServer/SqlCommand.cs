@@ -73,11 +73,9 @@ namespace System.Data.SqlClient
 		{
 			//SQLite 语句要在命令释放后才结束;读取器打开时释放命令,由读取器关闭时结束
 			SqliteCommand command = Build();
-			if (!connection.SoleUser)
-				behavior &= ~CommandBehavior.CloseConnection;
-			DbDataReader reader = command.ExecuteReader(behavior);
+			DbDataReader reader = command.ExecuteReader(behavior & ~CommandBehavior.CloseConnection);
 			command.Dispose();
-			return reader;
+			return new SqlDataReader(reader, (behavior & CommandBehavior.CloseConnection) != 0 ? connection : null);
 		}
 
 		//把命令改写为 SQLite 命令；"create procedure" 改为保存过程的语句

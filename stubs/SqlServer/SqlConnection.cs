@@ -66,7 +66,7 @@ namespace System.Data.SqlClient
 		public override string Database { get { return database; } }
 		public override string DataSource { get { return dataSource; } }
 		public override string ServerVersion { get { return Inner.ServerVersion; } }
-		public override ConnectionState State { get { return open && Inner.State == ConnectionState.Open ? ConnectionState.Open : ConnectionState.Closed; } }
+		public override ConnectionState State { get { return open ? ConnectionState.Open : ConnectionState.Closed; } }
 
 		public override void ChangeDatabase(string databaseName)
 		{
@@ -81,8 +81,7 @@ namespace System.Data.SqlClient
 			if (shared == null)
 				shared = new Dictionary<string, Shared>();
 			Shared s;
-			//读取器以 CloseConnection 关闭的 SQLite 连接不再使用
-			if (!shared.TryGetValue(sqliteConnectionString, out s) || s.Connection.State != ConnectionState.Open)
+			if (!shared.TryGetValue(sqliteConnectionString, out s))
 			{
 				s = new Shared();
 				s.Connection = new SqliteConnection(sqliteConnectionString);
@@ -102,17 +101,11 @@ namespace System.Data.SqlClient
 				return;
 			open = false;
 			Shared s;
-			if (shared != null && shared.TryGetValue(sqliteConnectionString, out s) && s.Connection == Inner && --s.Users == 0)
+			if (shared.TryGetValue(sqliteConnectionString, out s) && --s.Users == 0)
 			{
 				shared.Remove(sqliteConnectionString);
 				s.Connection.Close();
 			}
-		}
-
-		//只有这个连接在用 SQLite 连接时，读取器关闭才可以关闭它
-		internal bool SoleUser
-		{
-			get { return shared[sqliteConnectionString].Users == 1; }
 		}
 
 		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)

@@ -93,3 +93,15 @@ namespace SYVIZA.Tests
 		}
 	}
 }
+
+namespace SYVIZA.Tests
+{
+	//CallDLL 活动调用的方法：把参数写到 WorkFlowDllPath 中的文件
+	public class DllTarget
+	{
+		public void Record(string days, string note)
+		{
+			System.IO.File.WriteAllText(System.IO.Path.Combine(SYVIZA.SystemFramework.ApplicationConfiguration.WorkFlowDllPath, "called.txt"), days + "," + note);
+		}
+	}
+}

@@ -52,5 +52,84 @@ namespace SYVIZA.Tests
 			Assert.NotEqual(System.DBNull.Value, Scalar("select EndTime from T_E_WF_Instance where InstanceID='" + id + "'"));
 			Assert.Equal("1", Scalar("select WorkFlowEnd from T_App_Leave").ToString());
 		}
+
+		// E3：XOR 分支按实例的表单数据取第一个成立的条件，都不成立时走 OTHERWISE；XOR 合并
+		[Fact]
+		public void XorSplitOnFormDataAndXorJoin()
+		{
+			Reset();
+			string wf = Define(Activity("1", "Start", "2|e1", "XOR", "") + Activity("2", "Normal", "2|e2", "XOR", "XOR") + Activity("3", "Normal", "2|e3", "XOR", "XOR")
+				+ Activity("4", "Normal", "2|e4", "XOR", "XOR") + Activity("5", "End", "1|1", "", "XOR"),
+				Transition("t1", "1", "2", "CONDITION", "T_App_Leave.Days &gt; 3") + Transition("t2", "1", "3", "OTHERWISE")
+				+ Transition("t3", "2", "4") + Transition("t4", "3", "4") + Transition("t5", "4", "5"));
+
+			Task longLeave = Start(wf, "e1", 5);
+			ArrayList next = longLeave.OnEndTask();
+			Assert.Equal("2", ((Task)next[0]).ActivityID);
+			next = ((Task)next[0]).OnEndTask();
+			Assert.Equal("4", ((Task)next[0]).ActivityID);
+			Assert.Equal("e4", UserTasks(longLeave.InstanceID));
+
+			Task shortLeave = Start(wf, "e1", 1);
+			next = shortLeave.OnEndTask();
+			Assert.Equal("3", ((Task)next[0]).ActivityID);
+			Assert.Equal("e3", UserTasks(shortLeave.InstanceID));
+			next = ((Task)next[0]).OnEndTask();
+			Assert.Equal("4", ((Task)next[0]).ActivityID);
+		}
+
+		// E5：自动的 CallDLL 活动带实际参数调用 DLL 的方法；Mail 活动和 NeedMail 给处理人留下消息
+		[Fact]
+		public void CallDllAndMailActivities()
+		{
+			Reset();
+			string dll = typeof(DllTarget).Assembly.Location;
+			System.IO.File.Copy(dll, System.IO.Path.Combine(SYVIZA.SystemFramework.ApplicationConfiguration.WorkFlowDllPath, "Target.dll"));
+			string callDll = Activity("2", "CallDLL", "2|e1", "XOR", "XOR", "<DllInfo FileName=\"Target.dll\" ClassName=\"SYVIZA.Tests.DllTarget\" MethodName=\"Record\"/>", true)
+				.Replace("<Tool Id=\"模式1\" Type=\"APPLICATION\"/>", "<Tool Id=\"Record\" Type=\"APPLICATION\"><ActualParameters><ActualParameter>T_App_Leave.Days</ActualParameter><ActualParameter>ok</ActualParameter></ActualParameters></Tool>");
+			string mail = Activity("3", "Mail", "2|e2,e3", "XOR", "XOR", "<MailInfo MailTitle=\"通知\" MailBody=\"已调用\"/>", true);
+			string wf = Define(Activity("1", "Start", "2|e1", "XOR", "") + callDll + mail + Activity("4", "Normal", "2|e4", "XOR", "XOR", "", false, true) + Activity("5", "End", "1|1", "", "XOR"),
+				Transition("t1", "1", "2") + Transition("t2", "2", "3") + Transition("t3", "3", "4") + Transition("t4", "4", "5"));
+
+			Task start = Start(wf, "e1", 6);
+			start.OnEndTask();
+			Assert.Equal("6,ok", System.IO.File.ReadAllText(System.IO.Path.Combine(SYVIZA.SystemFramework.ApplicationConfiguration.WorkFlowDllPath, "called.txt")));
+			Assert.Equal("e4", UserTasks(start.InstanceID));
+			Assert.Equal(1L, Scalar("select count(*) from T_E_Sys_Mail where EmployeeID='e2' and Title='通知' and Content='已调用'"));
+			Assert.Equal(1L, Scalar("select count(*) from T_E_Sys_Mail where EmployeeID='e3'"));
+			Assert.Equal(1L, Scalar("select count(*) from T_E_Sys_Mail where EmployeeID='e4'"));
+		}
+
+		// E9：节点、任务和实例状态，以及 Utility 的查询随流程变化
+		[Fact]
+		public void MonitorAndQueriesFollowTheFlow()
+		{
+			Reset();
+			string wf = Define(Activity("1", "Start", "2|e1", "XOR", "") + Activity("2", "Normal", "2|e2", "XOR", "XOR") + Activity("3", "End", "1|1", "", "XOR"),
+				Transition("t1", "1", "2") + Transition("t2", "2", "3"));
+			Task start = Start(wf, "e1", 2);
+			string id = start.InstanceID;
+			ArrayList list = new ArrayList();
+			list.Add(wf);
+			Assert.Equal(MonitorEngine.TaskState.UnKnown, start.TaskState);
+			string taskID = ((Task)start.OnEndTask()[0]).TaskID;
+			Task task = new Task(Utility.GetTask(taskID).Tables["T_E_WF_Task"].Rows[0]);
+			MonitorEngine me = new MonitorEngine();
+			Assert.Equal(MonitorEngine.TaskState.Ondeal, task.TaskState);
+			Assert.Equal(MonitorEngine.ActivityState.Finished, me.CheckActivityState(id, "1"));
+			Assert.Equal(MonitorEngine.ActivityState.Ondeal, me.CheckActivityState(id, "2"));
+			Assert.Equal(MonitorEngine.ActivityState.WaitStart, me.CheckActivityState(id, "3"));
+			Assert.Single(Utility.GetOnDealTask(id).Tables["T_E_WF_Task"].Rows);
+			Assert.Equal("e2", Utility.GetAllUserTask(id).Tables["T_E_WF_UserTask"].Rows[0]["EmployeeID"]);
+			Assert.Single(Utility.GetInDealInstance(list).Tables[0].Rows);
+			Assert.Empty(Utility.GetFinishInstance(list).Tables[0].Rows);
+			Assert.Equal(InstanceState.Normal, task.Instance.InstanceState);
+
+			task.OnEndTask();
+			Assert.Equal(MonitorEngine.TaskState.UnKnown, me.CheckTaskState(id, task.TaskID));
+			Assert.Empty(Utility.GetOnDealTask(id).Tables["T_E_WF_Task"].Rows);
+			Assert.Empty(Utility.GetInDealInstance(list).Tables[0].Rows);
+			Assert.Single(Utility.GetFinishInstance(list).Tables[0].Rows);
+		}
 	}
 }
