@@ -78,6 +78,28 @@ namespace SYVIZA.Tests
 			return engine.StartWorkFlowInstance(instance);
 		}
 
+		//员工的待办任务，按网页程序的方式由数据库读出
+		public static Task TaskOf(string instanceID, string employeeID)
+		{
+			object taskID = Scalar("select TaskID from T_E_WF_UserTask where InstanceID='" + instanceID + "' and EmployeeID='" + employeeID + "'");
+			return new Task(Utility.GetTask(taskID.ToString()).Tables["T_E_WF_Task"].Rows[0]);
+		}
+
+		//按网页程序的方式记录处理意见
+		public static void Deal(Task task, string employeeID, TaskDealType type)
+		{
+			DataTaskDealInfo info = new DataTaskDealInfo();
+			DataRow dr = info.Tables["T_E_WF_UserDealInfo"].NewRow();
+			dr["DealInfoID"] = Guid.NewGuid().ToString();
+			dr["TaskID"] = task.TaskID;
+			dr["DealUser"] = employeeID;
+			dr["DealAdvice"] = type.ToString();
+			dr["DealTime"] = DateTime.Now;
+			dr["DealType"] = (int)type;
+			info.Tables["T_E_WF_UserDealInfo"].Rows.Add(dr);
+			new DataManager().Deal_TaskDealInfo(info);
+		}
+
 		public static object Scalar(string sql)
 		{
 			return DAC.ExecuteScalar(ApplicationConfiguration.ConnectionString, CommandType.Text, sql);

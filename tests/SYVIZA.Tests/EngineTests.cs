@@ -131,5 +131,103 @@ namespace SYVIZA.Tests
 			Assert.Empty(Utility.GetInDealInstance(list).Tables[0].Rows);
 			Assert.Single(Utility.GetFinishInstance(list).Tables[0].Rows);
 		}
+
+		// E3：AND 分支同时建立两个分支的任务，AND 合并等两个分支都完成才建立任务；XOR 合并在第一个分支到达时继续
+		[Fact]
+		public void AndSplitWaitsAtAndJoin()
+		{
+			Reset();
+			string branches = Activity("2", "Normal", "2|e2", "XOR", "XOR") + Activity("3", "Normal", "2|e3", "XOR", "XOR") + Activity("5", "End", "1|1", "", "XOR");
+			string lines = Transition("t1", "1", "2") + Transition("t2", "1", "3") + Transition("t3", "2", "4") + Transition("t4", "3", "4") + Transition("t5", "4", "5");
+			string andJoin = Define(Activity("1", "Start", "2|e1", "AND", "") + branches + Activity("4", "Normal", "2|e4", "XOR", "AND"), lines);
+			Task start = Start(andJoin, "e1", 2);
+			string id = start.InstanceID;
+			Assert.Equal(2, start.OnEndTask().Count);
+			Assert.Equal("e2,e3", UserTasks(id));
+			Assert.Empty(TaskOf(id, "e2").OnEndTask());
+			Assert.Equal("e3", UserTasks(id));
+			Assert.Equal(MonitorEngine.ActivityState.WaitStart, new MonitorEngine().CheckActivityState(id, "4"));
+			Task join = (Task)TaskOf(id, "e3").OnEndTask()[0];
+			Assert.Equal("4", join.ActivityID);
+			TaskOf(id, "e4").OnEndTask();
+			Assert.NotEqual(System.DBNull.Value, Scalar("select EndTime from T_E_WF_Instance where InstanceID='" + id + "'"));
+
+			string xorJoin = Define(Activity("1", "Start", "2|e1", "AND", "") + branches + Activity("4", "Normal", "2|e4", "XOR", "XOR"), lines);
+			start = Start(xorJoin, "e1", 2);
+			id = start.InstanceID;
+			start.OnEndTask();
+			Assert.Equal("4", ((Task)TaskOf(id, "e2").OnEndTask()[0]).ActivityID);
+			Assert.Equal("e3,e4", UserTasks(id));
+		}
+
+		// E4：三人会签，按人数通过走 AGREE，拒绝够数走 REJECT
+		[Fact]
+		public void CountersignByHeadCount()
+		{
+			Reset();
+			string sign = Activity("2", "Sign", "2|e1,e2,e3", "XOR", "XOR").Replace("<PersonCount Value=\"0\"/>", "<PersonCount Value=\"2\"/>");
+			string wf = Define(Activity("1", "Start", "2|e1", "XOR", "") + sign + Activity("3", "Normal", "2|e4", "XOR", "XOR") + Activity("4", "Normal", "2|e2", "XOR", "XOR"),
+				Transition("t1", "1", "2") + Transition("t2", "2", "3", "AGREE") + Transition("t3", "2", "4", "REJECT"));
+			Task start = Start(wf, "e1", 2);
+			string id = start.InstanceID;
+			start.OnEndTask();
+			Assert.Equal("e1,e2,e3", UserTasks(id));
+			Task task = TaskOf(id, "e1");
+			Assert.Equal(TaskType.Sign, task.Type);
+			Deal(task, "e1", TaskDealType.Approve);
+			Assert.Empty(task.OnEndTask());
+			Assert.Equal("e2,e3", UserTasks(id));
+			task = TaskOf(id, "e3");
+			Deal(task, "e3", TaskDealType.Approve);
+			Assert.Equal("3", ((Task)task.OnEndTask()[0]).ActivityID);
+			Assert.Equal("e4", UserTasks(id));
+
+			start = Start(wf, "e1", 2);
+			id = start.InstanceID;
+			start.OnEndTask();
+			foreach (string e in new string[] { "e1", "e2" })
+			{
+				task = TaskOf(id, e);
+				Deal(task, e, TaskDealType.Reject);
+				task.OnEndTask();
+			}
+			Assert.Equal("e2", UserTasks(id));
+			Assert.Equal(MonitorEngine.ActivityState.Ondeal, new MonitorEngine().CheckActivityState(id, "4"));
+		}
+
+		// E4：按百分比通过；没有 REJECT 转移时拒绝由系统回退到上一节点
+		[Fact]
+		public void CountersignByPercentageAndSystemRollBack()
+		{
+			Reset();
+			string sign = Activity("3", "Sign", "2|e1,e2,e3", "XOR", "XOR").Replace("<PerCount Value=\"\"/>", "<PerCount Value=\"60\"/>");
+			string wf = Define(Activity("1", "Start", "2|e1", "XOR", "") + Activity("2", "Normal", "2|e4", "XOR", "XOR") + sign + Activity("4", "End", "1|1", "", "XOR"),
+				Transition("t1", "1", "2") + Transition("t2", "2", "3") + Transition("t3", "3", "4", "AGREE"));
+			Task start = Start(wf, "e1", 2);
+			string id = start.InstanceID;
+			start.OnEndTask();
+			TaskOf(id, "e4").OnEndTask();
+			foreach (string e in new string[] { "e1", "e2" })
+			{
+				Task task = TaskOf(id, e);
+				Deal(task, e, TaskDealType.Approve);
+				task.OnEndTask();
+			}
+			Assert.NotEqual(System.DBNull.Value, Scalar("select EndTime from T_E_WF_Instance where InstanceID='" + id + "'"));
+
+			start = Start(wf, "e1", 2);
+			id = start.InstanceID;
+			start.OnEndTask();
+			TaskOf(id, "e4").OnEndTask();
+			foreach (string e in new string[] { "e1", "e2" })
+			{
+				Task task = TaskOf(id, e);
+				Deal(task, e, TaskDealType.Reject);
+				task.OnEndTask();
+			}
+			Task back = TaskOf(id, "e4");
+			Assert.Equal("2", back.ActivityID);
+			Assert.Equal("e4", UserTasks(id));
+		}
 	}
 }

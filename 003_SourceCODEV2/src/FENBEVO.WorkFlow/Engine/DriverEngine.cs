@@ -419,7 +419,7 @@ namespace SYVIZA.WorkFlow.Engine
                             {
                                 BeforeNewTask(instance, task,act, trans);
                                 dt = NewTask(instance, tempAct, trans);
-                                AfterNewTask(instance, tempAct, trans);
+                                if (dt.Tables["T_E_WF_Task"].Rows.Count > 0) AfterNewTask(instance, tempAct, trans);
                             }
                             else
                                 continue;
@@ -454,9 +454,9 @@ namespace SYVIZA.WorkFlow.Engine
                             MonitorEngine.ActivityState actState = me.CheckActivityState(instance, tempAct, trans);
                             if (actState == MonitorEngine.ActivityState.WaitStart)
                             {
-                                BeforeNewTask(instance, task, act, trans);
+                                if (!hasFind) BeforeNewTask(instance, task, act, trans);
                                 dt = NewTask(instance, tempAct, trans);
-                                AfterNewTask(instance, tempAct, trans);
+                                if (dt.Tables["T_E_WF_Task"].Rows.Count > 0) AfterNewTask(instance, tempAct, trans);
                             }
                             else
                                 continue;
@@ -732,7 +732,7 @@ namespace SYVIZA.WorkFlow.Engine
                                 {
                                     BeforeNewTask(instance, task, act, trans);
                                     dt = NewTask(instance, tempAct, trans);
-                                    AfterNewTask(instance, tempAct, trans);
+                                    if (dt.Tables["T_E_WF_Task"].Rows.Count > 0) AfterNewTask(instance, tempAct, trans);
                                 }
                                 else
                                     continue;
@@ -767,9 +767,9 @@ namespace SYVIZA.WorkFlow.Engine
                                 MonitorEngine.ActivityState actState = me.CheckActivityState(instance, tempAct, trans);
                                 if (actState == MonitorEngine.ActivityState.WaitStart)
                                 {
-                                    BeforeNewTask(instance, task, act, trans);
+                                    if (!hasFind) BeforeNewTask(instance, task, act, trans);
                                     dt = NewTask(instance, tempAct, trans);
-                                    AfterNewTask(instance, tempAct, trans);
+                                    if (dt.Tables["T_E_WF_Task"].Rows.Count > 0) AfterNewTask(instance, tempAct, trans);
                                 }
                                 else
                                     continue;
@@ -949,6 +949,7 @@ namespace SYVIZA.WorkFlow.Engine
                             {
                                 BeforeNewTask(instance, task, act, trans);
                                 New_OtherWise_Exception_Task(instance, toActivity, trans);
+                                AfterNewTask(instance, toActivity, trans);
 
                             }
                             else
@@ -971,6 +972,7 @@ namespace SYVIZA.WorkFlow.Engine
                                 {
                                     BeforeNewTask(instance, task, act, trans);
                                     New_OtherWise_Exception_Task(instance, toActivity, trans);
+                                    AfterNewTask(instance, toActivity, trans);
 
                                 }
 
@@ -1190,7 +1192,7 @@ namespace SYVIZA.WorkFlow.Engine
             else
             {
                 DataRow dr=dis.Tables["T_E_WF_InstanceState"].Rows[0];
-                dr["StateType"] = InstanceState.Stop;
+                dr["StateType"] = Convert.ToInt32(InstanceState.Stop);
                 dr["DealUser"] = userName;
                 dr["DealTime"] = System.DateTime.Now.ToString();
             }
@@ -1243,7 +1245,7 @@ namespace SYVIZA.WorkFlow.Engine
 			else
 			{
 				DataRow dr=dis.Tables["T_E_WF_InstanceState"].Rows[0];
-				dr["StateType"] = InstanceState.HangUp;
+				dr["StateType"] = Convert.ToInt32(InstanceState.HangUp);
                 dr["DealUser"] = userName;
                 dr["DealTime"] = System.DateTime.Now.ToString();
 			}
@@ -2415,6 +2417,8 @@ namespace SYVIZA.WorkFlow.Engine
                                 break;
                             //退出循环条件
                         }
+                        else
+                        { canJoin = false; break; }//还有分支没有到达，等待
                     }
 				}
                 }
