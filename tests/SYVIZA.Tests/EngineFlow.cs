@@ -15,11 +15,10 @@ namespace SYVIZA.Tests
 	{
 		public static string Reset()
 		{
-			string folder = ApplicationConfiguration.WorkFlowDllPath;
-			if (Directory.Exists(folder))
-				Directory.Delete(folder, true);
-			Directory.CreateDirectory(folder);
+			Directory.CreateDirectory(ApplicationConfiguration.WorkFlowDllPath);
 			string cs = ApplicationConfiguration.ConnectionString;
+			foreach (DataRow table in DAC.ExecuteDataset(cs, CommandType.Text, "select name from sqlite_master where type='table' and name not like 'sqlite%'").Tables[0].Rows)
+				DAC.ExecuteNonQuery(cs, CommandType.Text, "drop table " + table[0]);
 			DAC.ExecuteNonQuery(cs, CommandType.Text, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SYVIZA.sql")));
 			DAC.ExecuteNonQuery(cs, CommandType.Text,
 				"insert T_E_Sys_Employee (EmployeeID,EmployeeName) values ('e1','张一') insert T_E_Sys_Employee (EmployeeID,EmployeeName) values ('e2','张二') "

@@ -84,7 +84,7 @@ namespace SYVIZA.Tests
 		{
 			Reset();
 			string dll = typeof(DllTarget).Assembly.Location;
-			System.IO.File.Copy(dll, System.IO.Path.Combine(SYVIZA.SystemFramework.ApplicationConfiguration.WorkFlowDllPath, "Target.dll"));
+			System.IO.File.Copy(dll, System.IO.Path.Combine(SYVIZA.SystemFramework.ApplicationConfiguration.WorkFlowDllPath, "Target.dll"), true);
 			string callDll = Activity("2", "CallDLL", "2|e1", "XOR", "XOR", "<DllInfo FileName=\"Target.dll\" ClassName=\"SYVIZA.Tests.DllTarget\" MethodName=\"Record\"/>", true)
 				.Replace("<Tool Id=\"模式1\" Type=\"APPLICATION\"/>", "<Tool Id=\"Record\" Type=\"APPLICATION\"><ActualParameters><ActualParameter>T_App_Leave.Days</ActualParameter><ActualParameter>ok</ActualParameter></ActualParameters></Tool>");
 			string mail = Activity("3", "Mail", "2|e2,e3", "XOR", "XOR", "<MailInfo MailTitle=\"通知\" MailBody=\"已调用\"/>", true);
@@ -228,6 +228,106 @@ namespace SYVIZA.Tests
 			Task back = TaskOf(id, "e4");
 			Assert.Equal("2", back.ActivityID);
 			Assert.Equal("e4", UserTasks(id));
+		}
+
+		private static string Sequential(string third)
+		{
+			return Define(Activity("1", "Start", "2|e1", "XOR", "") + Activity("2", "Normal", "2|e2", "XOR", "XOR") + third + Activity("4", "End", "1|1", "", "XOR"),
+				Transition("t1", "1", "2") + Transition("t2", "2", "3") + Transition("t3", "3", "4"));
+		}
+
+		// E6：由后面的节点回退到前面的节点，再由回退任务直接送回
+		[Fact]
+		public void RollBackAndSendStraightBack()
+		{
+			Reset();
+			Task start = Start(Sequential(Activity("3", "Normal", "2|e3", "XOR", "XOR")), "e1", 2);
+			string id = start.InstanceID;
+			start.OnEndTask();
+			TaskOf(id, "e2").OnEndTask();
+			Task third = TaskOf(id, "e3");
+			DriverEngine engine = new DriverEngine();
+			SYVIZA.WorkFlow.XPDLParser.Elements.Activity second = engine.GetActivityByID(third.Instance, "2");
+
+			System.Data.IDbConnection conn = SYVIZA.DB.DAC.CreateConnection(SYVIZA.SystemFramework.ApplicationConfiguration.ConnectionString);
+			conn.Open();
+			System.Data.IDbTransaction trans = conn.BeginTransaction();
+			engine.RollBackTask(third.Instance, second, "3", third.TaskID, "重做", false, "e3", trans);
+			trans.Commit();
+			conn.Close();
+			Task back = TaskOf(id, "e2");
+			Assert.Equal("e2", UserTasks(id));
+			Assert.Equal(TaskType.RollBack, back.Type);
+			Assert.Equal("3", back.RollBackFrom);
+
+			engine.DirectSendRollBackTask(back.Instance, back);
+			Assert.Equal("e3", UserTasks(id));
+			Assert.Equal("3", TaskOf(id, "e3").ActivityID);
+		}
+
+		// E7：把用户任务委托给他人；指定下一步的处理人
+		[Fact]
+		public void DelegateAndNameNextPerformers()
+		{
+			Reset();
+			string wf = Sequential(Activity("3", "Normal", "2|e3", "XOR", "XOR"));
+			Task start = Start(wf, "e1", 2);
+			string id = start.InstanceID;
+			start.OnEndTask();
+			Task task = TaskOf(id, "e2");
+			new DriverEngine().AssignUserTask(id, wf, task.TaskID, "e2", "e4");
+			Assert.Equal("e4", UserTasks(id));
+
+			System.Data.IDbConnection conn = SYVIZA.DB.DAC.CreateConnection(SYVIZA.SystemFramework.ApplicationConfiguration.ConnectionString);
+			conn.Open();
+			System.Data.IDbTransaction trans = conn.BeginTransaction();
+			new DriverEngine().AssignNextPerfomer(task.Instance, "2", trans, "e1");
+			trans.Commit();
+			conn.Close();
+			TaskOf(id, "e4").OnEndTask();
+			Assert.Equal(2L, Scalar("select count(*) from T_E_WF_UserShareTask where InstanceID='" + id + "' and EmployeeID in ('e1','e3')"));
+		}
+
+		// E8：挂起、恢复、终止实例
+		[Fact]
+		public void HangUpResumeAndTerminate()
+		{
+			Reset();
+			Task start = Start(Sequential(Activity("3", "Normal", "2|e3", "XOR", "XOR")), "e1", 2);
+			string id = start.InstanceID;
+			DriverEngine engine = new DriverEngine();
+			engine.HangUpInstance(id, "e1");
+			Assert.Equal(InstanceState.HangUp, Read(id).InstanceState);
+			engine.ResumInstance(id);
+			Assert.Equal(InstanceState.Normal, Read(id).InstanceState);
+			engine.HangUpInstance(id, "e1");
+			Assert.Equal(InstanceState.HangUp, Read(id).InstanceState);
+			Assert.True(engine.TerminateInstance(id, "e1"));
+			Assert.Equal(InstanceState.Stop, Read(id).InstanceState);
+			Assert.NotEqual("", Read(id).EndTime.ToString());
+		}
+
+		private static Instance Read(string id)
+		{
+			return new Instance(Utility.GetInstanceData(id).Tables["T_E_WF_Instance"].Rows[0]);
+		}
+
+		// E10：完成时出错的节点走 EXCEPTION 转移，例外分支的任务可以完成
+		[Fact]
+		public void FailedFinishGoesDownTheExceptionLine()
+		{
+			Reset();
+			string wf = Define(Activity("1", "Start", "2|e1", "XOR", "") + Activity("2", "Normal", "2|e2", "XOR", "XOR") + Activity("3", "Normal", "3|nobody", "XOR", "XOR")
+				+ Activity("4", "Normal", "2|e4", "XOR", "XOR") + Activity("5", "End", "1|1", "", "XOR"),
+				Transition("t1", "1", "2") + Transition("t2", "2", "3") + Transition("t3", "2", "4", "DEFAULTEXECEPTION") + Transition("t4", "3", "5") + Transition("t5", "4", "5"));
+			Task start = Start(wf, "e1", 2);
+			string id = start.InstanceID;
+			start.OnEndTask();
+			System.ApplicationException ex = Assert.Throws<System.ApplicationException>(() => TaskOf(id, "e2").OnEndTask());
+			Assert.Contains("EXCEPTION", ex.Message);
+			Assert.Equal("e4", UserTasks(id));
+			TaskOf(id, "e4").OnEndTask();
+			Assert.NotEqual(System.DBNull.Value, Scalar("select EndTime from T_E_WF_Instance where InstanceID='" + id + "'"));
 		}
 	}
 }
