@@ -26,8 +26,30 @@ namespace SYVIZA.Tests
 				+ "insert T_E_Sys_Department (DeptID,DeptName,DT_WBS,DT_PWBS) values ('d1','财务部','01','0') "
 				+ "insert Username (username,EmployeeID,Orgid) values ('e3','e3','d1') insert Username (username,EmployeeID,Orgid) values ('e4','e4','d2') "
 				+ "insert T_E_Sys_Role (RoleID,RoleName) values ('r1','经理') insert T_E_Sys_Role_Employee (RoleID,EmployeeID,RoleEmployeeType) values ('r1','e2',0) "
-				+ "create table T_App_Leave (autoid int identity(1,1) primary key, username varchar(50), orgcode varchar(50), Days int, Reason nvarchar(100), WorkFlowEnd int default 0)");
+				+ "create table T_App_Leave (autoid int identity(1,1) primary key, username varchar(50), orgcode varchar(50), Days int, Reason nvarchar(100), LeaveDate datetime, Kind varchar(20), Attach nvarchar(200), Attach_filename nvarchar(200), WorkFlowEnd int default 0) "
+				+ "create table T_App_LeaveItem (autoid int identity(1,1) primary key, username varchar(50), orgcode varchar(50), mainid int, maintbl varchar(50), Item nvarchar(50), Hours int)");
+			//请假单的表单元数据：天数、原因（不许重复）、日期、类别（字典）、附件，子表请假明细
+			string template = "<table><tr><td>天数</td><td>{T_App_Leave.Days}</td></tr><tr><td>原因</td><td>{T_App_Leave.Reason}</td></tr><tr><td>日期</td><td>{T_App_Leave.LeaveDate}</td></tr>"
+				+ "<tr><td>类别</td><td>{T_App_Leave.Kind}</td></tr><tr><td>附件</td><td>{T_App_Leave.Attach}</td></tr></table>"
+				+ "[#T_App_LeaveItem#]<table [#TBLID#]><tr><td>[#ADDBTN#]</td></tr>[#BODY#]<tr [#BODYID#]><td>{Item}</td><td>{Hours}</td><td>[#DELBTN#]</td></tr>[/#BODY#]</table>[/#T_App_LeaveItem#]";
+			IDataParameter p = DAC.CreateParameter();
+			p.ParameterName = "@html";
+			p.Value = template;
+			DAC.ExecuteNonQuery(cs, CommandType.Text, "insert T_E_APP_TableInfo (tableid,tablename,tablenamecn,formhtml) values ('t1','T_App_Leave','请假单',@html)", new IDataParameter[] { p });
+			DAC.ExecuteNonQuery(cs, CommandType.Text, "insert T_E_APP_TableInfo (tableid,tablename,tablenamecn) values ('t2','T_App_LeaveItem','请假明细') "
+				+ "insert T_E_APP_SubTbl (subid,maintblname,subtblname) values (1,'T_App_Leave','T_App_LeaveItem') "
+				+ "insert t_e_app_dictionary (tblname,OdrId,DictValue,DictText) values ('kind',1,'sick','病假') insert t_e_app_dictionary (tblname,OdrId,DictValue,DictText) values ('kind',2,'annual','年假') "
+				+ Field("f1", "T_App_Leave", "Days", "天数", 1, 2, "", "", 0) + Field("f2", "T_App_Leave", "Reason", "原因", 2, 1, "", "", 1)
+				+ Field("f3", "T_App_Leave", "LeaveDate", "日期", 3, 4, "", "", 0) + Field("f4", "T_App_Leave", "Kind", "类别", 4, 1, "0102", "kind|DictValue|DictText", 0)
+				+ Field("f5", "T_App_Leave", "Attach", "附件", 5, 5, "04", "", 0)
+				+ Field("f6", "T_App_LeaveItem", "Item", "项目", 1, 1, "", "", 0) + Field("f7", "T_App_LeaveItem", "Hours", "小时", 2, 2, "", "", 0));
 			return cs;
+		}
+
+		private static string Field(string id, string table, string name, string cn, int odr, int type, string style, string styletxt, int norepeat)
+		{
+			return "insert T_E_APP_FieldInfo (fieldid,tablename,fieldname,fieldnamecn,fieldodr,fieldtype,fieldlength,fieldindisp,fieldread,fieldindispstyle,fieldindispstyletxt,fielddvalue,fielddvaluetype,fieldkey,fieldrepeat,fieldnull,fieldempty) values ('"
+				+ id + "','" + table + "','" + name + "','" + cn + "'," + odr + "," + type + ",'50',1,0,'" + style + "','" + styletxt + "','',0,0," + norepeat + ",0,0) ";
 		}
 
 		//活动：类型、处理人、分支与合并类型（"" 为不写），DefineType 的子元素，是否自动完成，NeedMail
@@ -53,9 +75,10 @@ namespace SYVIZA.Tests
 		//保存到 T_E_WF_Define，流程过程的 Id 为 "1"
 		public static string Define(string activities, string transitions)
 		{
-			string xpdl = "<?xml version=\"1.0\" encoding=\"utf-8\"?><Package Id=\"pkg\" Name=\"pkg\"><WorkflowProcesses><WorkflowProcess Id=\"1\" Name=\"请假\">"
-				+ "<Applications><Application Id=\"模式1\"><FormalParameters><FormalParameter Id=\"T_App_Leave.Days\" Mode=\"OUT\" description=\"天数\"/></FormalParameters></Application></Applications>"
-				+ "<Activities>" + activities + "</Activities><VirtualActivities/><Transitions>" + transitions + "</Transitions><VirtualTransitions/>"
+			string xpdl = "<?xml version=\"1.0\" encoding=\"utf-8\"?><Package Id=\"pkg\" Name=\"pkg\">"
+				+ "<Applications><Application Id=\"模式1\"><FormalParameters><FormalParameter Id=\"T_App_Leave.Days\" Mode=\"OUT\" description=\"天数\"/>"
+				+ "<FormalParameter Id=\"T_App_Leave.Reason\" Mode=\"IN\" description=\"原因\"/><FormalParameter Id=\"T_App_Leave.Kind\" Mode=\"INOUT\" description=\"类别\"/></FormalParameters></Application></Applications>"
+				+ "<WorkflowProcesses><WorkflowProcess Id=\"1\" Name=\"请假\"><Activities>" + activities + "</Activities><VirtualActivities/><Transitions>" + transitions + "</Transitions><VirtualTransitions/>"
 				+ "<ExtendedAttributes><ExtendedAttribute Name=\"TableForms\"><TableForm Id=\"1\" cName=\"请假单\">T_App_Leave</TableForm></ExtendedAttribute></ExtendedAttributes>"
 				+ "</WorkflowProcess></WorkflowProcesses></Package>";
 			string id = Guid.NewGuid().ToString();

@@ -92,9 +92,9 @@ namespace SYVIZA.WorkFlow.UI
 
 				string sqlField="select * from T_E_App_Fieldinfo where tablename='"+SqlText(tmpTable)+"' order by Fieldodr";
 
-				string Err = CheckSav( tmpTable, sqlField, trans, tmpInt, 1 );
+				string Err = CheckSav( tmpTable, sqlField, trans, tmpInt, 1, "" );
 
-				if( Err != "" ) return Err;
+				if( Err != "" ) throw new ArgumentException( Err );
 
                 IDataReader myReader = SYVIZA.DB.DAC.ExecuteReader( trans, CommandType.Text, sqlField );
 
@@ -353,7 +353,7 @@ namespace SYVIZA.WorkFlow.UI
 			
 				sqlVal="select * from T_E_App_Fieldinfo where tablename='"+SqlText(tmpTable)+"' order by Fieldodr";
 
-				string Err = CheckSav( tmpTable, sqlVal, trans, tmpInt, 2 );
+				string Err = CheckSav( tmpTable, sqlVal, trans, tmpInt, 2, rowID );
 				if( Err != "" ) return Err;
 			
 				IDataReader myReader = SYVIZA.DB.DAC.ExecuteReader( trans, CommandType.Text, sqlVal );
@@ -584,7 +584,7 @@ namespace SYVIZA.WorkFlow.UI
 				for (;tmpInt<arrNames.Count ;tmpInt++)
 				{
 					TmpFileName=arrNames[tmpInt].ToString();
-					strSql = SaveFileToDir(TmpFileName, Page.Request.PhysicalApplicationPath+@"\"+arrTables[tmpInt]+@"\"+arrNewFileNames[tmpInt].ToString());
+					strSql = SaveFileToDir(TmpFileName, Page.Server.MapPath(Page.Request.ApplicationPath + @"/attachmentFile")+ @"/" + arrTables[tmpInt]+ @"/"+arrNewFileNames[tmpInt].ToString());
 					if(strSql !="")
 						throw new ArgumentException( "保存过程出现错误:"+strSql);
 					strSql+=arrNewFileNames[tmpInt].ToString();
@@ -633,7 +633,7 @@ namespace SYVIZA.WorkFlow.UI
 			return (myStr);
 		}
 
-		private string CheckSav( string tablename, string sqlval, IDbTransaction Tran, int iCount, int SaveStyle )
+		private string CheckSav( string tablename, string sqlval, IDbTransaction Tran, int iCount, int SaveStyle, string rowID )
 		{
 			string sqlKey = "select * from " + tablename + " where 1=1 ";
 			string videKey = "";
@@ -653,7 +653,7 @@ namespace SYVIZA.WorkFlow.UI
 						}
 						else if( SaveStyle == 2 )
 						{
-							videKey = videKey + " and (" + DataRead["fieldname"] + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString())[0]) + "' and autoid<>" + SqlNumber(Page.Request.QueryString["mainid"]) + ")";
+							videKey = videKey + " and (" + DataRead["fieldname"] + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString())[0]) + "' and autoid<>" + SqlNumber(rowID) + ")";
 						}
 					}
 					if( strPros[6] == "1" )
@@ -664,7 +664,7 @@ namespace SYVIZA.WorkFlow.UI
 						}
 						else if( SaveStyle == 2 )
 						{
-							sqlVide = sqlVide + " or (" + DataRead["fieldname"].ToString() + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString())[0]) + "' and autoid<>" + SqlNumber(Page.Request.QueryString["mainid"]) + ")";
+							sqlVide = sqlVide + " or (" + DataRead["fieldname"].ToString() + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString())[0]) + "' and autoid<>" + SqlNumber(rowID) + ")";
 						}
 						videCount += DataRead["fieldname"].ToString() + ",";
 					}

@@ -1282,7 +1282,7 @@ namespace SYVIZA.WorkFlow.UI
 								}
 								case 9:
 								{
-									colh=GetDefaultValue(15,"");
+									colh=GetDefaultValue(14,"");
 									break;
 								}
 							}
