@@ -228,8 +228,14 @@ namespace System.Data.SqlClient
 					}
 				}
 			}
+			//T-SQL 中数字后面可以紧接关键字（"=0ORDER BY"），SQLite 要求分开
 			StringBuilder sb = new StringBuilder();
-			foreach (Token t in tokens) sb.Append(t.Text);
+			for (int i = 0; i < tokens.Count; i++)
+			{
+				if (i > 0 && tokens[i - 1].Kind == Kind.Num && tokens[i].Kind == Kind.Word && tokens[i - 1].Text != "")
+					sb.Append(' ');
+				sb.Append(tokens[i].Text);
+			}
 			return sb.ToString().Trim();
 		}
 

@@ -407,7 +407,7 @@ namespace DrawWorkFlowC
 			dr.Close();
 			XmlDocument xmlDoc = new System.Xml.XmlDocument(); 
 			if (wfid == "")
-			    xmlDoc.Load(Application.StartupPath+"\\Wf.xml");
+			    xmlDoc.Load(System.IO.Path.Combine(Application.StartupPath,"Wf.xml"));
 			else
 				txtname.Text = LoadXmlDoc(xmlDoc ,wfid);
 
@@ -455,7 +455,7 @@ namespace DrawWorkFlowC
 		{
 			XmlDocument xmlDoc = new System.Xml.XmlDocument(); 
 			if (wfid == "")
-				xmlDoc.Load(Application.StartupPath+"\\Wf.xml");
+				xmlDoc.Load(System.IO.Path.Combine(Application.StartupPath,"Wf.xml"));
 			else
 				LoadXmlDoc(xmlDoc ,wfid);
 

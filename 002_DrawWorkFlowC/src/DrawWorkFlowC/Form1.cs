@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace DrawWorkFlowC
@@ -33,6 +34,59 @@ namespace DrawWorkFlowC
         public void repaint()
         {
             repaint(null);
+        }
+
+        //节点的连线数：direction 0 转入，1 转出
+        public int GetLineCount(FlowStatus node, int direction)
+        {
+            return direction == 0 ? node.InLineCount : node.OutLineCount;
+        }
+
+        //节点的后继节点（优先取 AND/XOR 节点），tranId 为连线的 ID
+        public FlowStatus GetSplitType(FlowStatus node, out int tranId)
+        {
+            return GetNeighbour(node, true, out tranId);
+        }
+
+        //节点的前驱节点（优先取 AND/XOR 节点），tranId 为连线的 ID
+        public FlowStatus GetJoinType(FlowStatus node, out int tranId)
+        {
+            return GetNeighbour(node, false, out tranId);
+        }
+
+        private FlowStatus GetNeighbour(FlowStatus node, bool outLine, out int tranId)
+        {
+            FlowStatus found = null;
+            tranId = 0;
+            foreach (LineStatus line in node.Lines)
+            {
+                FlowStatus other = outLine ? line.endNode : line.beginNode;
+                if ((outLine ? line.beginNode : line.endNode) != node)
+                    continue;
+                if (found == null || other.intStatusTypeId == 6 || other.intStatusTypeId == 7)
+                {
+                    found = other;
+                    tranId = line.ID;
+                    if (other.intStatusTypeId == 6 || other.intStatusTypeId == 7)
+                        break;
+                }
+            }
+            return found;
+        }
+
+        //另存为图片：BMP、JPG 或 GIF
+        private void btnToPic_Click(object sender, System.EventArgs e)
+        {
+            if (dlgSave.ShowDialog() != DialogResult.OK)
+                return;
+            System.Drawing.Bitmap img = new System.Drawing.Bitmap(pictureBox1.Width, pictureBox1.Height);
+            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(img);
+            g.Clear(System.Drawing.Color.White);
+            repaint(g);
+            g.Dispose();
+            System.Drawing.Imaging.ImageFormat[] formats = { System.Drawing.Imaging.ImageFormat.Bmp, System.Drawing.Imaging.ImageFormat.Jpeg, System.Drawing.Imaging.ImageFormat.Gif };
+            img.Save(dlgSave.FileName, formats[Math.Max(0, dlgSave.FilterIndex - 1)]);
+            img.Dispose();
         }
     }
 }

@@ -9,8 +9,8 @@ namespace DrawWorkFlowC
 		private string mVarlType; //xor and direct 逻辑关
 		private string mVarTransitionName;
 		private string mVarCondType; //判断条件类型 XML or TUX 后续可能还有数量n,电子文档a,手写签名b
-		private string mVarCondString; //XML 的Xpath和TUX的返回值
-		private string mVarCondDesc; //条件语义
+		private string mVarCondString = ""; //XML 的Xpath和TUX的返回值
+		private string mVarCondDesc = ""; //条件语义
 		public LineStatus()
 		{
 		}

@@ -240,7 +240,7 @@ namespace DrawWorkFlowC
 			// ImgNodes
 			// 
 			this.ImgNodes.ImageSize = new System.Drawing.Size(16, 16);
-			this.ImgNodes.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("ImgNodes.ImageStream")));
+			this.ImgNodes.Images.AddStrip((System.Drawing.Image)(resources.GetObject("ImgNodes.ImageStrip")));
 			this.ImgNodes.TransparentColor = System.Drawing.Color.Transparent;
 			// 
 			// frmMain
@@ -268,7 +268,7 @@ namespace DrawWorkFlowC
 			maintree = treeMember;
 			try
 			{
-				BaseFunction.SetConnected (System.Windows.Forms.Application.StartupPath+"\\DbConfig.Xml");
+				BaseFunction.SetConnected (System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath,"DbConfig.Xml"));
 				ResetTree ();
 			}
 			catch (Exception)

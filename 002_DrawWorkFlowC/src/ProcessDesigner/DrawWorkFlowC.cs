@@ -63,6 +63,18 @@ namespace DrawWorkFlowC
         [DllImport("gdi32.dll", EntryPoint = "Rectangle")]
         private static extern bool Rectangle(IntPtr hdc, int ulCornerX,
             int ulCornerY, int lrCornerX, int lrCornerY);
+        //是否在流程图上显示节点名称
+        public static bool showname = true;
+
+        public Form1()
+        {
+            InitializeComponent();
+            frmProp = new ShowProp();
+            frmLine = new LineProp();
+            frmAgree = new AgreeProp();
+            nodefont = new Font("宋体", 9);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)
@@ -144,13 +156,13 @@ namespace DrawWorkFlowC
             // imgList
             // 
             this.imgList.ImageSize = new System.Drawing.Size(44, 44);
-            this.imgList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imgList.ImageStream")));
+            this.imgList.Images.AddStrip((System.Drawing.Image)(resources.GetObject("imgList.ImageStrip")));
             this.imgList.TransparentColor = System.Drawing.Color.Transparent;
             // 
             // smallList
             // 
             this.smallList.ImageSize = new System.Drawing.Size(35, 35);
-            this.smallList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("smallList.ImageStream")));
+            this.smallList.Images.AddStrip((System.Drawing.Image)(resources.GetObject("smallList.ImageStrip")));
             this.smallList.TransparentColor = System.Drawing.Color.Transparent;
             // 
             // panel1
@@ -382,7 +394,6 @@ namespace DrawWorkFlowC
                 MessageBox.Show("程序已经在运行!");
                 System.Environment.Exit(1);
             }
-            System.Console.ReadLine();
             mutex.ReleaseMutex();
             Application.Run(new frmMain());
         }

@@ -77,7 +77,7 @@ namespace DrawWorkFlowC
             // ImgNodes
             // 
             this.ImgNodes.ImageSize = new System.Drawing.Size(16, 16);
-            this.ImgNodes.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("ImgNodes.ImageStream")));
+            this.ImgNodes.Images.AddStrip((System.Drawing.Image)(resources.GetObject("ImgNodes.ImageStrip")));
             this.ImgNodes.TransparentColor = System.Drawing.Color.Transparent;
             // 
             // SelUser

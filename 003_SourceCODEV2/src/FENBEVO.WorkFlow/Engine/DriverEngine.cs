@@ -2744,8 +2744,8 @@ namespace SYVIZA.WorkFlow.Engine
                 dt.Tables["T_E_WF_Task"].Rows.Add(dr);
 
                 ArrayList arr = Get_OtherWise_Exception_TaskUser(instance, activity);
-                //如果处理人个数不对，则抛出异常
-                if (arr.Count == 0)
+                //如果处理人个数不对，则抛出异常（结束节点没有处理人）
+                if (arr.Count == 0 && defineType != "End")
                     ApplicationAssert.CheckCondition(true, "流程任务：【" + activity.GetName() + "】没有定义处理人，流程流转失败！", ApplicationAssert.LineNumber);
 
                 Task task1 = null;
