@@ -48,7 +48,7 @@ namespace System.Data.SqlClient
 				builder.ConnectionString = connectionString;
 				dataSource = Item(builder, "server", "data source", "address", "addr");
 				database = Item(builder, "database", "initial catalog");
-				sqliteConnectionString = "Data Source=" + Path.Combine(dataSource, database + ".db");
+				sqliteConnectionString = "Data Source=" + Path.Combine(dataSource, database + ".db") + ";Journal Mode=WAL";
 			}
 		}
 
@@ -73,7 +73,7 @@ namespace System.Data.SqlClient
 			throw new NotSupportedException();
 		}
 
-		//WAL 模式下其他连接的读取不会被未提交的事务阻塞
+		//WAL 模式（连接字符串的 Journal Mode）下其他连接的读取不会被未提交的事务阻塞
 		public override void Open()
 		{
 			if (open)
@@ -86,8 +86,6 @@ namespace System.Data.SqlClient
 				s = new Shared();
 				s.Connection = new SqliteConnection(sqliteConnectionString);
 				s.Connection.Open();
-				using (SqliteCommand pragma = new SqliteCommand("PRAGMA journal_mode=WAL", s.Connection))
-					pragma.ExecuteNonQuery();
 				shared[sqliteConnectionString] = s;
 			}
 			s.Users++;
