@@ -73,6 +73,9 @@ namespace DrawWorkFlowC
             frmLine = new LineProp();
             frmAgree = new AgreeProp();
             nodefont = new Font("宋体", 9);
+            //Delete 键删除本画板中选中的节点或连线
+            this.KeyPreview = true;
+            this.KeyDown += new KeyEventHandler(this.Form1_KeyDown);
         }
 
         protected override void Dispose(bool disposing)
@@ -401,6 +404,9 @@ namespace DrawWorkFlowC
         {
             if (sender.Equals(this.pictureBox1))
             {
+                //重画不改变正在拖动的节点和连线（Mono 在拖动中也会重画画板）
+                FlowStatus current = gStatus;
+                LineStatus currentLine = lStatus;
                 gStatusTemp = new FlowStatus(0, 0, 44, 44);
                 FlowStatus startF = new FlowStatus(0, 0, 44, 44);
                 startF.intStatusTypeId = 0;
@@ -409,6 +415,8 @@ namespace DrawWorkFlowC
                 gStatus = startF;
                 e.Graphics.FillRectangle(new SolidBrush(Color.White), 0, 0, Width, Height);
                 repaint(e.Graphics);
+                gStatus = current;
+                lStatus = currentLine;
             }
         }
         public void myMouseDown(object sender, System.Windows.Forms.MouseEventArgs ex)
