@@ -103,7 +103,11 @@ namespace DrawWorkFlowC
 			string[] names = { "Server", "Database", "UserId", "Password" };
 			string[] values = { txtServer.Text, txtDatabase.Text, txtUser.Text, txtPassword.Text };
 			for (int i = 0; i < names.Length; i++)
-				root.AppendChild(doc.CreateElement(names[i])).InnerText = values[i];
+			{
+				XmlNode node = root.AppendChild(doc.CreateElement(names[i]));
+				if (values[i] != "")
+					node.InnerText = values[i];
+			}
 			doc.Save(ConfigFile);
 			try
 			{
