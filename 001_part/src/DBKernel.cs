@@ -78,13 +78,14 @@ namespace SYVIZA.DB
 				return CmdParam;
 			}
 
-			private static object Scalar(IDbConnection Con, IDbTransaction Trans, CommandType CmdType, string CmdText, IDataParameter[] CmdParam)
+			//执行命令：scalar 为 true 时取第一行第一列，否则返回影响的行数
+			private static object Execute(IDbConnection Con, IDbTransaction Trans, CommandType CmdType, string CmdText, IDataParameter[] CmdParam, bool scalar)
 			{
 				bool mustClose;
 				SqlCommand Cmd = PrepareCommand(Con, Trans, CmdType, CmdText, CmdParam, out mustClose);
 				try
 				{
-					object retval = Cmd.ExecuteScalar();
+					object retval = scalar ? Cmd.ExecuteScalar() : Cmd.ExecuteNonQuery();
 					Cmd.Parameters.Clear();
 					return retval;
 				}
@@ -95,21 +96,14 @@ namespace SYVIZA.DB
 				}
 			}
 
+			private static object Scalar(IDbConnection Con, IDbTransaction Trans, CommandType CmdType, string CmdText, IDataParameter[] CmdParam)
+			{
+				return Execute(Con, Trans, CmdType, CmdText, CmdParam, true);
+			}
+
 			private static int NonQuery(IDbConnection Con, IDbTransaction Trans, CommandType CmdType, string CmdText, IDataParameter[] CmdParam)
 			{
-				bool mustClose;
-				SqlCommand Cmd = PrepareCommand(Con, Trans, CmdType, CmdText, CmdParam, out mustClose);
-				try
-				{
-					int retval = Cmd.ExecuteNonQuery();
-					Cmd.Parameters.Clear();
-					return retval;
-				}
-				finally
-				{
-					if(mustClose)
-						Con.Close();
-				}
+				return (int)Execute(Con, Trans, CmdType, CmdText, CmdParam, false);
 			}
 
 			//由本类打开的连接在读取器关闭时一起关闭
