@@ -123,6 +123,7 @@ namespace SYVIZA.Tests
 			Assert.Equal("e2", Utility.GetAllUserTask(id).Tables["T_E_WF_UserTask"].Rows[0]["EmployeeID"]);
 			Assert.Single(Utility.GetInDealInstance(list).Tables[0].Rows);
 			Assert.Empty(Utility.GetFinishInstance(list).Tables[0].Rows);
+			Assert.Equal("张一", Utility.GetInDealInstanceWithEmployeeName(list).Tables[0].Rows[0]["CreateUser"]);
 			Assert.Equal(InstanceState.Normal, task.Instance.InstanceState);
 
 			task.OnEndTask();

@@ -69,7 +69,7 @@ namespace SYVIZA.WorkFlow.Engine
 			"InstanceName," +        	 
 			"Remark," + 
 			"EndTime," +        	
-			"(SELECT EmployeeName FROM T_E_Sys_Employee WHERE EmployeeID='CreateUser') AS CreateUser," +  
+			"(SELECT EmployeeName FROM T_E_Sys_Employee WHERE EmployeeID=T_E_WF_Instance.CreateUser) AS CreateUser," +  
 			"XPDL," + 
 			"CreateTime " + 
             "FROM T_E_WF_Instance";
