@@ -86,6 +86,10 @@ namespace SYVIZA.Tests
 			string dup = Post("do=save", form, Values("input01", "1", "input02", "事假", "SubTbl00_0_input01", "x", "SubTbl00_0_input02", "1"), null);
 			Assert.Contains("Reason,字段不允许重复", dup);
 			Assert.Equal(1L, Scalar("select count(*) from T_App_Leave"));
+
+			Post("do=save", form, Values("input01", "2", "input02", "病假", "SubTbl00_0_input01", "x", "SubTbl00_0_input02", "1"), null);
+			Assert.Matches("^ERROR:.*Reason,字段不允许重复", Post("do=save&key=2", form, Values("input01", "9", "input02", "事假"), null));
+			Assert.Equal("2|病假", Scalar("select Days||'|'||Reason from T_App_Leave where autoid=2"));
 		}
 
 		// E11：任务表单按活动的应用显示读写、只读、隐藏字段；提交的表单保存到实例，接下来的 XOR 条件用到它

@@ -354,7 +354,7 @@ namespace SYVIZA.WorkFlow.UI
 				sqlVal="select * from T_E_App_Fieldinfo where tablename='"+SqlText(tmpTable)+"' order by Fieldodr";
 
 				string Err = CheckSav( tmpTable, sqlVal, trans, tmpInt, 2, rowID );
-				if( Err != "" ) return Err;
+				if( Err != "" ) throw new ArgumentException( Err );
 			
 				IDataReader myReader = SYVIZA.DB.DAC.ExecuteReader( trans, CommandType.Text, sqlVal );
 				
