@@ -7,7 +7,7 @@ string html = "";
 void Page_Load(object sender, EventArgs e)
 {
 	string err;
-	html = new BuildUI(this).GetTblHtml(Request.QueryString["table"], out err) + err;
+	html = new BuildUI(this).GetTblHtml(Request.QueryString["table"], out err);
 }
 </script>
 <html><head><meta charset="utf-8"><title>表单</title></head><body>
