@@ -120,7 +120,7 @@ namespace SYVIZA.Tests
 			DefWorkflow def = new DefWorkflow();
 			def.wfid = "w1";
 			def.typeid = "c1";
-			Call(def, "DefWorkflow_Load", null, EventArgs.Empty);
+			def.Show();
 			ListBox tables = Field<ListBox>(def, "UserTable");
 			tables.Items.Add("T_App_Leave - 请假单");
 			Call(def, "btnnext_Click", null, EventArgs.Empty);
@@ -147,7 +147,7 @@ namespace SYVIZA.Tests
 			Assert.Equal("模式1", mode.Text);
 			Call(def, "treeMode_AfterSelect", null, new TreeViewEventArgs(mode));
 			DataRow reason = Field<DataSet>(def, "ds").Tables[0].Select("可选字段='T_App_Leave.Reason'")[0];
-			Assert.Equal(new object[] { "false", "true", "false" }, new object[] { reason["readwrite"], reason["readonly"], reason["hidden"] });
+			Assert.Equal(new object[] { false, true, false }, new object[] { reason["readwrite"], reason["readonly"], reason["hidden"] });
 			Call(def, "btnDel_Click", null, EventArgs.Empty);
 			Assert.DoesNotContain("模式1", Scalar("select XPDL from T_E_WF_Define where WorkFlowId='w1'").ToString());
 		}

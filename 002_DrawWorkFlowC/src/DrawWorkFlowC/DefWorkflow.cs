@@ -323,33 +323,33 @@ namespace DrawWorkFlowC
 			// 
 			this.dgcol1.Alignment = System.Windows.Forms.HorizontalAlignment.Center;
 			this.dgcol1.AllowNull = false;
-			this.dgcol1.FalseValue = "false";
+			this.dgcol1.FalseValue = false;
 			this.dgcol1.HeaderText = "读写";
 			this.dgcol1.MappingName = "readwrite";
 			this.dgcol1.NullValue = ((object)(resources.GetObject("dgcol1.NullValue")));
-			this.dgcol1.TrueValue = "true";
+			this.dgcol1.TrueValue = true;
 			this.dgcol1.Width = 75;
 			// 
 			// dgcol2
 			// 
 			this.dgcol2.Alignment = System.Windows.Forms.HorizontalAlignment.Center;
 			this.dgcol2.AllowNull = false;
-			this.dgcol2.FalseValue = "false";
+			this.dgcol2.FalseValue = false;
 			this.dgcol2.HeaderText = "只读";
 			this.dgcol2.MappingName = "readonly";
 			this.dgcol2.NullValue = ((object)(resources.GetObject("dgcol2.NullValue")));
-			this.dgcol2.TrueValue = "true";
+			this.dgcol2.TrueValue = true;
 			this.dgcol2.Width = 75;
 			// 
 			// dgcol3
 			// 
 			this.dgcol3.Alignment = System.Windows.Forms.HorizontalAlignment.Center;
 			this.dgcol3.AllowNull = false;
-			this.dgcol3.FalseValue = "false";
+			this.dgcol3.FalseValue = false;
 			this.dgcol3.HeaderText = "隐藏";
 			this.dgcol3.MappingName = "hidden";
 			this.dgcol3.NullValue = ((object)(resources.GetObject("dgcol3.NullValue")));
-			this.dgcol3.TrueValue = "true";
+			this.dgcol3.TrueValue = true;
 			this.dgcol3.Width = 75;
 			// 
 			// dtcolfieldcn
@@ -522,31 +522,31 @@ namespace DrawWorkFlowC
 		{
 			if (e.Column.Ordinal == 1)
 			{
-				if (e.Row[1].ToString() == "true")
+				if (e.Row[1].ToString() == "True")
 				{
-					if (e.Row[2].ToString() == "true")
+					if (e.Row[2].ToString() == "True")
 						e.Row[2]= "false";
-					if (e.Row[3].ToString() == "true")
+					if (e.Row[3].ToString() == "True")
 						e.Row[3]= "false";
 				}
 			}
 			else if  (e.Column.Ordinal == 2)
 			{
-				if (e.Row[2].ToString() == "true")
+				if (e.Row[2].ToString() == "True")
 				{
-					if (e.Row[1].ToString() == "true")
+					if (e.Row[1].ToString() == "True")
 						e.Row[1]= "false";
-					if (e.Row[3].ToString() == "true")
+					if (e.Row[3].ToString() == "True")
 						e.Row[3]= "false";
 				}
 			}
 			else if (e.Column.Ordinal == 3)
 			{
-				if (e.Row[3].ToString() == "true")
+				if (e.Row[3].ToString() == "True")
 				{
-					if (e.Row[1].ToString() == "true")
+					if (e.Row[1].ToString() == "True")
 						e.Row[1]= "false";
-					if (e.Row[2].ToString() == "true")
+					if (e.Row[2].ToString() == "True")
 						e.Row[2]= "false";
 				}
 			}
@@ -569,9 +569,17 @@ namespace DrawWorkFlowC
 
 			if (tablestr != "")
 			{
+				//读写、只读、隐藏为 bool 列：Mono 的 DataGridBoolColumn 只认 bool 值
+				ds.Tables.Add("tblStyle");
+				ds.Tables[0].Columns.Add("可选字段");
+				ds.Tables[0].Columns.Add("readwrite",typeof(bool));
+				ds.Tables[0].Columns.Add("readonly",typeof(bool));
+				ds.Tables[0].Columns.Add("hidden",typeof(bool));
 				string sql = "select tablename+'.'+fieldname as '可选字段','true' as 'readwrite','false' as 'readonly','false' as 'hidden', fieldnamecn from t_e_app_fieldinfo where tablename in ("+tablestr+") order by tablename,fieldname";
 				DAC.FillDataSet(BaseFunction.Conn,CommandType.Text,sql,ds,sTableNames);
 				dgField.DataSource = ds.Tables[0];
+				foreach (DataGridColumnStyle col in new DataGridColumnStyle[] { dgcol1, dgcol2, dgcol3 })
+					dgField.EndEdit(col, 0, true);//Mono 在这三列第一次编辑之前把第一行画成未选
 				ds.Tables[0].DefaultView.AllowNew = false;
 				ds.Tables[0].ColumnChanged += new System.Data.DataColumnChangeEventHandler(this.DefWorkflow_ColumnChanged);
 			}
@@ -635,11 +643,11 @@ namespace DrawWorkFlowC
 					xmlApplicationAtt.Value=ds.Tables[0].Rows[i]["可选字段"].ToString();
 					xmlFormalParameter.Attributes.Append(xmlApplicationAtt);
 					xmlApplicationAtt=xmlDoc.CreateAttribute("Mode");
-					if (ds.Tables[0].Rows[i]["readwrite"].ToString() == "true")
+					if (ds.Tables[0].Rows[i]["readwrite"].ToString() == "True")
 						xmlApplicationAtt.Value="OUT";
-					else if (ds.Tables[0].Rows[i]["readonly"].ToString() == "true")
+					else if (ds.Tables[0].Rows[i]["readonly"].ToString() == "True")
 						xmlApplicationAtt.Value="IN";
-					else if (ds.Tables[0].Rows[i]["hidden"].ToString() == "true")
+					else if (ds.Tables[0].Rows[i]["hidden"].ToString() == "True")
 						xmlApplicationAtt.Value="INOUT";
 					else
 						xmlApplicationAtt.Value="";
@@ -677,9 +685,9 @@ namespace DrawWorkFlowC
 				ds.Tables.Add("tblStyle");
 				ds.Tables[0].ColumnChanged += new System.Data.DataColumnChangeEventHandler(this.DefWorkflow_ColumnChanged);
 				ds.Tables[0].Columns.Add("可选字段");
-				ds.Tables[0].Columns.Add("readwrite");
-				ds.Tables[0].Columns.Add("readonly");
-				ds.Tables[0].Columns.Add("hidden");
+				ds.Tables[0].Columns.Add("readwrite",typeof(bool));
+				ds.Tables[0].Columns.Add("readonly",typeof(bool));
+				ds.Tables[0].Columns.Add("hidden",typeof(bool));
 				ds.Tables[0].Columns.Add("fieldnamecn");
 				object[] ss = new object[5];
 				foreach (XmlNode xmlNode in subList)
@@ -693,6 +701,8 @@ namespace DrawWorkFlowC
 				}
 				ds.Tables[0].DefaultView.AllowNew = false;
 				dgField.DataSource = ds.Tables[0];
+				foreach (DataGridColumnStyle col in new DataGridColumnStyle[] { dgcol1, dgcol2, dgcol3 })
+					dgField.EndEdit(col, 0, true);//Mono 在这三列第一次编辑之前把第一行画成未选
 				dgField.Tag = e.Node.Text;
 			}
 		}
