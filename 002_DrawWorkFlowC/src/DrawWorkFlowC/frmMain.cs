@@ -655,7 +655,7 @@ namespace DrawWorkFlowC
 				if (OriNode != aimNode)
 				{
 					TreeNode tnOriNode = new TreeNode();
-					treeMember.Nodes.Remove (OriNode);
+					OriNode.Remove();
 					if (aimNode == null)
 					{
 					}
