@@ -75,7 +75,6 @@ namespace DrawWorkFlowC
             nodefont = new Font("宋体", 9);
             //Delete 键删除本画板中选中的节点或连线
             this.KeyPreview = true;
-            this.KeyDown += new KeyEventHandler(this.Form1_KeyDown);
         }
 
         protected override void Dispose(bool disposing)
