@@ -87,6 +87,13 @@ namespace SYVIZA.Tests
 			Assert.Equal(2, t.Rows.Count);
 			Assert.Equal("changed", t.Rows[0]["RoleName"]);
 			Assert.Equal("r3", t.Rows[1]["RoleID"]);
+
+			SYVIZA.WorkFlow.Engine.DataManager dm = new SYVIZA.WorkFlow.Engine.DataManager();
+			conn.Open();
+			dm.Transaction = conn.BeginTransaction();
+			dm.Transaction.Commit();
+			Assert.Null(dm.Transaction);
+			conn.Close();
 		}
 	}
 }

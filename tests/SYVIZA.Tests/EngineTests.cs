@@ -249,6 +249,8 @@ namespace SYVIZA.Tests
 			Task third = TaskOf(id, "e3");
 			DriverEngine engine = new DriverEngine();
 			SYVIZA.WorkFlow.XPDLParser.Elements.Activity second = engine.GetActivityByID(third.Instance, "2");
+			Assert.Equal(3, engine.GetAllActivitySith(third.Instance, engine.GetActivityByID(third.Instance, "1")).Count);
+			Assert.Equal(2, engine.GetAllActivitySith(third.Instance, second).Count);
 
 			System.Data.IDbConnection conn = SYVIZA.DB.DAC.CreateConnection(SYVIZA.SystemFramework.ApplicationConfiguration.ConnectionString);
 			conn.Open();

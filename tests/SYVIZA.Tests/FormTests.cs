@@ -17,7 +17,7 @@ namespace SYVIZA.Tests
 		}
 
 		//按浏览器的方式提交表单：页面中的输入框（文件除外）加上填写的值和一个文件
-		private static string Post(string query, string html, IDictionary values, string fileField)
+		private static string Post(string query, string html, IDictionary values, string fileField, string fileName = "C:\\docs\\证明.txt")
 		{
 			IDictionary fields = new OrderedDictionary();
 			foreach (Match input in Regex.Matches(html, "<input[^>]*>"))
@@ -30,7 +30,7 @@ namespace SYVIZA.Tests
 			foreach (DictionaryEntry v in values)
 				fields[v.Key] = v.Value;
 			string contentType;
-			byte[] body = WebHost.Multipart(fields, fileField, "C:\\docs\\证明.txt", Encoding.UTF8.GetBytes("proof"), out contentType);
+			byte[] body = WebHost.Multipart(fields, fileField, fileName, Encoding.UTF8.GetBytes("proof"), out contentType);
 			return WebHost.Instance.Process("leave.test", query, contentType, body);
 		}
 
@@ -90,6 +90,26 @@ namespace SYVIZA.Tests
 			Post("do=save", form, Values("input01", "2", "input02", "病假", "SubTbl00_0_input01", "x", "SubTbl00_0_input02", "1"), null);
 			Assert.Matches("^ERROR:.*Reason,字段不允许重复", Post("do=save&key=2", form, Values("input01", "9", "input02", "事假"), null));
 			Assert.Equal("2|病假", Scalar("select Days||'|'||Reason from T_App_Leave where autoid=2"));
+
+			Post("do=save&key=1", form, Values("input01", "7", "input02", "R&D", "input03", "2026-12-02"), null);
+			Assert.Contains("R&amp;D", Get("do=edit&key=1&r=T_App_Leave.Reason"));
+		}
+
+		// U3：附件名取路径最后一段（/ 与 \ 都是分隔符），服务器脚本类型的附件不保存；子表行数按实际提交的行
+		[Fact]
+		public void UploadedFileNamesAndPostedRows()
+		{
+			Reset();
+			string form = Get("do=new&table=T_App_Leave");
+			Assert.Equal("1", Post("do=save", form, Values("input01", "1", "input02", "a", "SubTbl00_0_input01", "x", "SubTbl00_0_input02", "1"), "input05", "/home/zhang/证明.txt"));
+			Assert.Equal("证明.txt", Scalar("select Attach_filename from T_App_Leave where autoid=1"));
+			Assert.EndsWith("_5证明.txt", (string)Scalar("select Attach from T_App_Leave where autoid=1"));
+
+			Assert.Contains("不允许上传该类型的文件", Post("do=save", form, Values("input01", "2", "input02", "b", "SubTbl00_0_input01", "x", "SubTbl00_0_input02", "1"), "input05", "C:\\docs\\页面.aspx"));
+			Assert.Equal(1L, Scalar("select count(*) from T_App_Leave"));
+
+			string id = Post("do=save", form, Values("input01", "3", "input02", "c", "SubTbl00Datanum", "2", "SubTbl00_0_input01", "y", "SubTbl00_0_input02", "2"), null);
+			Assert.Equal("y", Scalar("select group_concat(Item) from T_App_LeaveItem where mainid=" + id));
 		}
 
 		// E11：任务表单按活动的应用显示读写、只读、隐藏字段；提交的表单保存到实例，接下来的 XOR 条件用到它

@@ -10,14 +10,14 @@ namespace SYVIZA.Tests
 	public class XPDLModelTests
 	{
 		private const string Xpdl10 = @"<?xml version=""1.0"" encoding=""UTF-8""?>
-<Package Id=""pkg"" Name=""请假包"" xmlns=""http://www.wfmc.org/2002/XPDL1.0"">
+<Package Id=""pkg"" Name=""请假&amp;出差包"" xmlns=""http://www.wfmc.org/2002/XPDL1.0"">
   <PackageHeader><XPDLVersion>1.0</XPDLVersion><Vendor>SYVIZA</Vendor><Created>2026</Created></PackageHeader>
   <WorkflowProcesses>
-    <WorkflowProcess Id=""leave"" Name=""请假"">
-      <DataFields><DataField Id=""days"" Name=""天数""><DataType><BasicType Type=""INTEGER""/></DataType><InitialValue>1</InitialValue><Length>4</Length><Description>请假天数</Description></DataField></DataFields>
-      <Participants><Participant Id=""mgr"" Name=""经理""><ParticipantType Type=""ROLE""/><Description>部门经理</Description></Participant></Participants>
-      <Applications><Application Id=""form"" Name=""表单""><Description>请假单</Description><FormalParameters>
-        <FormalParameter Id=""T_App_Leave.Days"" Index=""1"" Mode=""OUT""><DataType><BasicType Type=""INTEGER""/></DataType><Description>天数</Description></FormalParameter>
+    <WorkflowProcess Id=""leave"" Name=""请假&amp;调休"">
+      <DataFields><DataField Id=""days"" Name=""天数""><DataType><BasicType Type=""INTEGER""/></DataType><InitialValue>1</InitialValue><Length>4</Length><Description>请假天数 &lt; 30</Description></DataField></DataFields>
+      <Participants><Participant Id=""mgr"" Name=""经理&amp;副经理""><ParticipantType Type=""ROLE""/><Description>部门经理</Description></Participant></Participants>
+      <Applications><Application Id=""form"" Name=""表单""><Description>请假单&amp;附件</Description><FormalParameters>
+        <FormalParameter Id=""T_App_Leave.Days"" Index=""1"" Mode=""OUT""><DataType><BasicType Type=""INTEGER""/></DataType><Description>天数&lt;=30</Description></FormalParameter>
         <FormalParameter Id=""T_App_Leave.Reason"" Index=""2"" Mode=""IN""><DataType><BasicType Type=""STRING""/></DataType><Description>原因</Description></FormalParameter>
       </FormalParameters></Application></Applications>
       <Activities>
@@ -52,7 +52,7 @@ namespace SYVIZA.Tests
 			process.Activities["a1"].Name = "提交申请";
 			PDExtendedAttribute attr = process.ExtendedAttributes["StartOfWorkflow"];
 			attr.Name = "Owner";
-			attr.Value = "e1";
+			attr.Value = "e1 & \"e2\"";
 			process.ExtendedAttributes["Owner"] = attr;
 
 			Package again = Parse(pkg.ToXML());
@@ -60,7 +60,7 @@ namespace SYVIZA.Tests
 			WorkflowProcess wp = again.GetWorkflowProcesses().GetWorkflowProcessById("leave");
 			Activity start = wp.GetActivities().GetActivityById("a1");
 			Assert.Equal("提交申请", start.GetName());
-			Assert.Equal("e1", wp.GetExtendedAttributes().GetExtendedAttributeByName("Owner").GetValue());
+			Assert.Equal("e1 & \"e2\"", wp.GetExtendedAttributes().GetExtendedAttributeByName("Owner").GetValue());
 			Assert.Equal("a1", wp.GetExtendedAttributes().GetExtendedAttributeByName("StartOfWorkflow").GetValue());
 			Assert.Equal("Start", start.GetExtendedAttributes().GetExtendedAttributeByName("ActivityType").GetValue());
 			Assert.Equal("0", start.GetExtendedAttributes().GetExtendedAttributeByName("DefineType").GetNodeByName("PersonCount").GetAttribute("Value"));
@@ -80,6 +80,8 @@ namespace SYVIZA.Tests
 
 			Participant mgr = (Participant)wp.GetParticipants().GetParticipants()[0];
 			Assert.Equal(ParticipantTypeType.ROLE, mgr.GetParticipantType().GetParticipantTypeType());
+			Assert.Equal("经理&副经理", mgr.GetName());
+			Assert.Equal("请假&调休", wp.GetName());
 			FormalParameter days = (FormalParameter)((FormalParameters)wp.GetApplications().GetApplicationById("form").GetDefination()).GetFormalParameters()[0];
 			Assert.Equal(FormalParameterMode.OUT, days.GetFormalParameterMode());
 			DataField field = (DataField)wp.GetDataFields().GetDataFields()[0];

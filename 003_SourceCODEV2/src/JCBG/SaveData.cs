@@ -15,6 +15,8 @@ namespace SYVIZA.WorkFlow.UI
 	public class SaveData
 	{
 		public enum TableManageType { Insert, Update }
+		//在 Web 目录下会被服务器执行的文件类型
+		static readonly string[] ScriptExtensions = { ".aspx", ".asax", ".ascx", ".ashx", ".asmx", ".axd", ".asp", ".cer", ".asa", ".config", ".cshtml", ".vbhtml", ".master", ".svc", ".soap", ".rem", ".php", ".shtml", ".stm" };
 		Page Page = new Page();
 		public SaveData(Page p)
 		{
@@ -26,6 +28,8 @@ namespace SYVIZA.WorkFlow.UI
 		{
 			try
 			{
+				if (Array.IndexOf(ScriptExtensions, System.IO.Path.GetExtension(destDir.TrimEnd('.', ' ')).ToLower()) >= 0)
+					return("不允许上传该类型的文件");
 				if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(destDir)))
 					System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(destDir));
 
@@ -205,6 +209,7 @@ namespace SYVIZA.WorkFlow.UI
 					SYVIZA.DB.DAC.FillDataSet( trans, CommandType.Text, subsql, ds , strs);
 
 					rowCount=Convert.ToInt32((Page.Request.Form.GetValues("SubTbl"+tmpInt.ToString()+count2.ToString()+"DataNum")!=null?Page.Request.Form.GetValues("SubTbl"+tmpInt.ToString()+count2.ToString()+"DataNum")[0]:"0"));
+					rowCount=Math.Min(rowCount,PostedRows("SubTbl"+tmpInt.ToString()+count2.ToString()+"_","_input"+tmpInt.ToString()+ds.Tables[0].Rows[0]["FieldOdr"].ToString()));
 					for (int j1=0,m=0; j1<rowCount; j1++)
 					{
 						strSql="";
@@ -471,6 +476,7 @@ namespace SYVIZA.WorkFlow.UI
 					SYVIZA.DB.DAC.FillDataSet( trans, CommandType.Text, sqlVal, ds , strs);
 
 					rowCount=Convert.ToInt32((Page.Request.Form.GetValues("SubTbl"+tmpInt.ToString()+count2.ToString()+"DataNum")!=null?Page.Request.Form.GetValues("SubTbl"+tmpInt.ToString()+count2.ToString()+"DataNum")[0]:"0"));
+					rowCount=Math.Min(rowCount,PostedRows("SubTbl"+tmpInt.ToString()+count2.ToString()+"_","_input"+tmpInt.ToString()+ds.Tables[0].Rows[0]["FieldOdr"].ToString()));
 					for (int j1=0,m=0; j1<rowCount; j1++)
 					{
 						strSql="";
@@ -599,7 +605,7 @@ namespace SYVIZA.WorkFlow.UI
 		}
 		private string GetFilename(string strpath)
 		{
-			string [] tmpArr=strpath.Split("\\".ToCharArray());
+			string [] tmpArr=strpath.Split("\\/".ToCharArray());
 			if(tmpArr.Length!=0)
 				return(tmpArr[tmpArr.GetUpperBound(0)]);
 			else
@@ -618,6 +624,17 @@ namespace SYVIZA.WorkFlow.UI
 					return "";
 			}
 			return "";
+		}
+
+		//表单中实际提交的子表行数
+		private int PostedRows(string prefix, string suffix)
+		{
+			int rows=0,row;
+			foreach(string key in Page.Request.Form.AllKeys)
+				if(key!=null && key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && key.EndsWith(suffix, StringComparison.OrdinalIgnoreCase)
+					&& int.TryParse(key.Substring(prefix.Length, Math.Max(0, key.Length-prefix.Length-suffix.Length)), out row))
+					rows++;
+			return rows;
 		}
 
 		private string[] GetAllSubtbl(IDbTransaction Tran,string maintbl)

@@ -422,7 +422,11 @@ namespace SYVIZA.WorkFlow.Engine
                                 if (dt.Tables["T_E_WF_Task"].Rows.Count > 0) AfterNewTask(instance, tempAct, trans);
                             }
                             else
+                            {
+                                //目标活动已在进行，此条件不算找到，继续找其余条件或Otherwise
+                                hasFind = false;
                                 continue;
+                            }
                             for (int m = 0; m < dt.Tables["T_E_WF_Task"].Rows.Count; m++)
                             {
                                 tempTask = new Task(dt.Tables["T_E_WF_Task"].Rows[m], trans);
@@ -735,7 +739,11 @@ namespace SYVIZA.WorkFlow.Engine
                                     if (dt.Tables["T_E_WF_Task"].Rows.Count > 0) AfterNewTask(instance, tempAct, trans);
                                 }
                                 else
+                                {
+                                    //目标活动已在进行，此条件不算找到，继续找其余条件或Otherwise
+                                    hasFind = false;
                                     continue;
+                                }
                                 for (int m = 0; m < dt.Tables["T_E_WF_Task"].Rows.Count; m++)
                                 {
                                     tempTask = new Task(dt.Tables["T_E_WF_Task"].Rows[m], trans);
@@ -1219,6 +1227,10 @@ namespace SYVIZA.WorkFlow.Engine
             {
                 trans.Rollback();
                 return false;
+            }
+            finally
+            {
+                connection.Close();
             }
         }
 
@@ -3340,6 +3352,7 @@ namespace SYVIZA.WorkFlow.Engine
 
         public ArrayList GetAllActivitySith(Instance instance, Activity activity)
         {
+            tempList = new ArrayList();
             GetAllActivitySithInternal(instance,activity);
             return tempList;
         }
@@ -3394,6 +3407,7 @@ namespace SYVIZA.WorkFlow.Engine
         public ArrayList GetAllActivityPre(Instance instance, Activity activity) 
         {
 
+           tempList = new ArrayList();
            GetAllActivityPreInternal(instance,activity);
             return tempList;
         }

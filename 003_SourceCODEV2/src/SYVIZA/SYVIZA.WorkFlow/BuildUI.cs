@@ -60,7 +60,7 @@ namespace SYVIZA.WorkFlow.UI
 					}
 				}
 				strhtml=strhtml+ "<input type='hidden' id='MainTblCount' name='MainTblCount' value="+tblnamed.Length+">";
-				strhtml=ReplaceParaValue(GetParaValue("DefaultValue"),strhtml);
+				strhtml=ReplaceParaValue(GetParaValue("DefaultValue"),strhtml,null,true);
 				strhtml=GetUbbCode(strhtml,"[CRYPT]","[/CRYPT]",Page.Session["username"].ToString());
 				return strhtml;  
 			}
@@ -333,7 +333,7 @@ namespace SYVIZA.WorkFlow.UI
 				}
 
 				strhtml=strhtml+ "<input type='hidden' id='MainTblCount' name='MainTblCount' value="+tblName.Length+">";
-				strhtml=ReplaceParaValue(GetParaValue("DefaultValue"),strhtml);
+				strhtml=ReplaceParaValue(GetParaValue("DefaultValue"),strhtml,null,true);
 				strhtml=GetUbbCode(strhtml,"[CRYPT]","[/CRYPT]",Page.Session["username"].ToString());
 				return strhtml;  
 			}
@@ -467,7 +467,7 @@ namespace SYVIZA.WorkFlow.UI
 										string filepara="";
 										string filename="";
 										
-										filename=dt1.Rows[0][tempDr["fieldname"].ToString()+"_filename"].ToString();
+										filename=HttpUtility.HtmlEncode(dt1.Rows[0][tempDr["fieldname"].ToString()+"_filename"].ToString());
 										filenamestr=filename.Substring(filename.LastIndexOf(".")+1,filename.Length-filename.LastIndexOf(".")-1);
 										if(editOrRe==5) 
 										{
@@ -498,7 +498,7 @@ namespace SYVIZA.WorkFlow.UI
 									else
 									{
 										if(dt1.Rows[0][colName].ToString()!="") 
-											tHtml=tHtml.Replace("{"+tbl+"."+dt.Rows[i]["fieldname"].ToString()+"}",dt1.Rows[0][colName].ToString());
+											tHtml=tHtml.Replace("{"+tbl+"."+dt.Rows[i]["fieldname"].ToString()+"}",HttpUtility.HtmlEncode(dt1.Rows[0][colName].ToString()));
 										else 
 											tHtml=tHtml.Replace("{"+tbl+"."+dt.Rows[i]["fieldname"].ToString()+"}","&nbsp;");
 									}
@@ -1071,7 +1071,7 @@ namespace SYVIZA.WorkFlow.UI
 			#endregion
 		}
 
-		private string ReplaceParaValue(string parastr,string replacestr)
+		private string ReplaceParaValue(string parastr,string replacestr,ArrayList sqlParas=null,bool html=false)
 		{
 			if(TagTables.ParaTags==null)
 			{
@@ -1174,6 +1174,15 @@ namespace SYVIZA.WorkFlow.UI
 							break;
 						}
 					}
+					//SQL 中的参数值作为参数传入，HTML 中的参数值先编码
+					if(sqlParas!=null)
+					{
+						sqlParas.Add(new SqlParameter("@para"+sqlParas.Count.ToString(),htmlstr));
+						htmlstr="@para"+(sqlParas.Count-1).ToString();
+						outPutStr=outPutStr.Replace("'"+tempparastrarr[j].Split("=".ToCharArray())[0]+"'",htmlstr);
+					}
+					else if(html)
+						htmlstr=HttpUtility.HtmlEncode(htmlstr);
 					outPutStr=outPutStr.Replace(tempparastrarr[j].Split("=".ToCharArray())[0],htmlstr);
 				}
 
@@ -1519,9 +1528,9 @@ namespace SYVIZA.WorkFlow.UI
 			return resultStr;
 		}
 
-		private DataTable GetDataTable(string sqlstr)
+		private DataTable GetDataTable(string sqlstr,ArrayList sqlParas=null)
 		{
-			System.Data.DataSet ds=SYVIZA.DB.DAC.ExecuteDataset(ApplicationConfiguration.ConnectionString,System.Data.CommandType.Text,sqlstr);
+			System.Data.DataSet ds=SYVIZA.DB.DAC.ExecuteDataset(ApplicationConfiguration.ConnectionString,System.Data.CommandType.Text,sqlstr,sqlParas==null?null:(IDataParameter[])sqlParas.ToArray(typeof(IDataParameter)));
 			return ds.Tables[0];
 		}
 
@@ -2248,7 +2257,7 @@ namespace SYVIZA.WorkFlow.UI
 			outStr=outStr+" maxlength="+dr["fieldlength"].ToString()+" type=password "+eventStr+ 
 				" title=\""+noDispMsg+"\" ";
 
-			outStr=outStr+"id="+cName+" name="+cName+" value=\""+fielddata+"\" >";
+			outStr=outStr+"id="+cName+" name="+cName+" value=\""+HttpUtility.HtmlEncode(fielddata)+"\" >";
 
 			return outStr;
 		}
@@ -2332,9 +2341,10 @@ namespace SYVIZA.WorkFlow.UI
 					sql=sql+" from "+dr["fieldindispstyletxt"].ToString().Split("|".ToCharArray())[0];
 					sql=sql+" order by  "+dr["fieldindispstyletxt"].ToString().Split("|".ToCharArray())[3];
 
-					sql=this.ReplaceParaValue(this.GetParaValue("DropValueSqlPara").ToString(),sql);
+					ArrayList sqlParas=new ArrayList();
+					sql=this.ReplaceParaValue(this.GetParaValue("DropValueSqlPara").ToString(),sql,sqlParas);
 
-					option=option+this.GetLoopOptionStr(sql,dtype,fielddata);
+					option=option+this.GetLoopOptionStr(sql,dtype,fielddata,sqlParas);
 					break;
 				}
 				case 14:
@@ -2356,7 +2366,8 @@ namespace SYVIZA.WorkFlow.UI
 				case 18:
 				case 19:
 				{
-					option=option+this.GetLoopOptionStr(this.ReplaceParaValue(this.GetParaValue("DropValueSqlPara").ToString(),dr["fieldindispstyletxt"].ToString()),dtype,fielddata);
+					ArrayList sqlParas=new ArrayList();
+					option=option+this.GetLoopOptionStr(this.ReplaceParaValue(this.GetParaValue("DropValueSqlPara").ToString(),dr["fieldindispstyletxt"].ToString(),sqlParas),dtype,fielddata,sqlParas);
 					break;
 				}
 			}
@@ -2483,7 +2494,7 @@ namespace SYVIZA.WorkFlow.UI
 
 			outputStr=outputStr+" "+eventStr+ " title=\""+noDispMsg+"\" ";
 			
-			outputStr=outputStr+" value=\""+fielddata+"\"";
+			outputStr=outputStr+" value=\""+HttpUtility.HtmlEncode(fielddata)+"\"";
 			outputStr=outputStr+" ></td><td><input type=button name="+subTblStr+"btninput"+tblN+dr["fieldodr"].ToString()+" id="+subTblStr+"btninput"+tblN+dr["fieldodr"]+"";
 			outputStr=outputStr+" style=\"width:30px;cursor:hand\" value=\"...\" ";
 			outputStr=outputStr+"onclick=\"javascript:openpage('"+pageUrl.Replace("'","[QUOTES]")+"');\"></td></tr></table>";
@@ -2534,10 +2545,11 @@ namespace SYVIZA.WorkFlow.UI
 				case "053":
 				case "063":
 				{
+					ArrayList sqlParas=new ArrayList();
 					if(fInStyle=="053")
-						outputStr=outputStr+this.GetLoopRCStr(this.ReplaceParaValue(this.GetParaValue("RadioValueSqlPara").ToString(),dr["fieldindispstyletxt"].ToString()),dtype,fielddata,cName,fInStyle.Substring(0,2),eventStr);
+						outputStr=outputStr+this.GetLoopRCStr(this.ReplaceParaValue(this.GetParaValue("RadioValueSqlPara").ToString(),dr["fieldindispstyletxt"].ToString(),sqlParas),dtype,fielddata,cName,fInStyle.Substring(0,2),eventStr,sqlParas);
 					else
-						outputStr=outputStr+this.GetLoopRCStr(this.ReplaceParaValue(this.GetParaValue("CheckboxValueSqlPara").ToString(),dr["fieldindispstyletxt"].ToString()),dtype,fielddata,cName,fInStyle.Substring(0,2),eventStr);
+						outputStr=outputStr+this.GetLoopRCStr(this.ReplaceParaValue(this.GetParaValue("CheckboxValueSqlPara").ToString(),dr["fieldindispstyletxt"].ToString(),sqlParas),dtype,fielddata,cName,fInStyle.Substring(0,2),eventStr,sqlParas);
 					break;
 				}
 			}
@@ -2564,7 +2576,7 @@ namespace SYVIZA.WorkFlow.UI
 				
 				outputStr=outputStr+" name="+cName+" id="+cName;
 				outputStr=outputStr+" title="+"请输入"+dr["fieldnamecn"].ToString()+" ";
-				outputStr=outputStr+eventStr+" rows="+dr["fieldindispstyletxt"].ToString()+">"+fielddata+"</textarea>";
+				outputStr=outputStr+eventStr+" rows="+dr["fieldindispstyletxt"].ToString()+">"+HttpUtility.HtmlEncode(fielddata)+"</textarea>";
 			}
 			else
 			{
@@ -2587,7 +2599,7 @@ namespace SYVIZA.WorkFlow.UI
 				
 				outputStr=outputStr+" rows=3 name="+cName+" id="+cName;
 
-				outputStr=outputStr+">"+fielddata+"</textarea> \r\n";
+				outputStr=outputStr+">"+HttpUtility.HtmlEncode(fielddata)+"</textarea> \r\n";
 
 				outputStr=outputStr+"<script language=javascript> \r\n";
 				outputStr=outputStr+"function loadfrm() \r\n";
@@ -2626,7 +2638,7 @@ namespace SYVIZA.WorkFlow.UI
 				string filepara="";
 				string filename="";
 
-				filename=drdata[dr["fieldname"].ToString()+"_filename"].ToString();
+				filename=HttpUtility.HtmlEncode(drdata[dr["fieldname"].ToString()+"_filename"].ToString());
 				filenamestr=filename.Substring(filename.LastIndexOf(".")+1,filename.Length-filename.LastIndexOf(".")-1);
 				if(fieldType==5) 
 				{
@@ -2637,7 +2649,7 @@ namespace SYVIZA.WorkFlow.UI
 				{ 
 					filepath=drdata[dr["fieldname"].ToString()+"_filename"].ToString();
 					filepara=Page.Request.ApplicationPath+"/systemasp/AppSys/ExecApp/query/showattach.aspx?autoid="
-						+"select * from "+Page.Request.QueryString["tblname"]+" where autoid="+Page.Request.QueryString["mainid"];
+						+HttpUtility.UrlEncode("select * from "+dr["tablename"].ToString()+" where autoid="+drdata["autoid"].ToString());
 					filepara=filepara+"&fdname="+dr["fieldname"].ToString();
 				}
 				if
@@ -2676,7 +2688,7 @@ namespace SYVIZA.WorkFlow.UI
 			else if(fType==8)
 				outputStr=outputStr+" maxlength=36"+" title="+dr["fieldnamecn"].ToString()+"必须输入guid字符,格式为xxxxxxxx-xxxx-xxxx-xxxx-xxxxxxxxxxxx，其中每个x是0-9或a-f范围内的一个十六进制的数字";
 
-			outputStr=outputStr+eventStr+" value=\""+fielddata+"\">";
+			outputStr=outputStr+eventStr+" value=\""+HttpUtility.HtmlEncode(fielddata)+"\">";
 			return outputStr;
 		}
 		#endregion
@@ -2695,7 +2707,7 @@ namespace SYVIZA.WorkFlow.UI
 			else
 				outputStr=outputStr+noDispStyleStr+" ";
 
-			outputStr=outputStr+"type=text value=\""+fielddata+"\" id="+cName+" name="+cName;
+			outputStr=outputStr+"type=text value=\""+HttpUtility.HtmlEncode(fielddata)+"\" id="+cName+" name="+cName;
 			outputStr=outputStr+eventStr+" ></td><td width=23>";
 
 			outputStr=outputStr+"<img name="+subTblStr+"imgdinput"+tblN+dr["fieldodr"].ToString()+" src='"+Page.Request.ApplicationPath+"/images/PlatForm/Button/Calendar5.gif' ";
@@ -2723,7 +2735,7 @@ namespace SYVIZA.WorkFlow.UI
 			outputStr=outputStr+" rows=10 name="+cName+" id="+cName;
 			outputStr=outputStr+" title=\"请输入"+dr["fieldnamecn"].ToString()+"\" ";
 
-			outputStr=outputStr+eventStr+">"+fielddata+"</textarea>";
+			outputStr=outputStr+eventStr+">"+HttpUtility.HtmlEncode(fielddata)+"</textarea>";
 			return outputStr;
 		}
 		#endregion
@@ -2880,10 +2892,11 @@ namespace SYVIZA.WorkFlow.UI
 				}
 				case 8:
 				{
-					tempsql="select "+ReplaceParaValue(this.GetParaValue("DValueFuncPara").ToString(),dvalue);
+					ArrayList sqlParas=new ArrayList();
+					tempsql="select "+ReplaceParaValue(this.GetParaValue("DValueFuncPara").ToString(),dvalue,sqlParas);
 					try
 					{
-						tempdvalue=SYVIZA.DB.DAC.ExecuteScalar(ApplicationConfiguration.ConnectionString,System.Data.CommandType.Text,tempsql).ToString();
+						tempdvalue=SYVIZA.DB.DAC.ExecuteScalar(ApplicationConfiguration.ConnectionString,System.Data.CommandType.Text,tempsql,(IDataParameter[])sqlParas.ToArray(typeof(IDataParameter))).ToString();
 					}
 					catch
 					{
@@ -2893,10 +2906,11 @@ namespace SYVIZA.WorkFlow.UI
 				}
 				case 9:
 				{
-					tempsql=ReplaceParaValue(this.GetParaValue("DValueSqlPara").ToString(),dvalue);
+					ArrayList sqlParas=new ArrayList();
+					tempsql=ReplaceParaValue(this.GetParaValue("DValueSqlPara").ToString(),dvalue,sqlParas);
 					try
 					{
-						tempdvalue=SYVIZA.DB.DAC.ExecuteScalar(ApplicationConfiguration.ConnectionString,System.Data.CommandType.Text,tempsql).ToString();
+						tempdvalue=SYVIZA.DB.DAC.ExecuteScalar(ApplicationConfiguration.ConnectionString,System.Data.CommandType.Text,tempsql,(IDataParameter[])sqlParas.ToArray(typeof(IDataParameter))).ToString();
 					}
 					catch
 					{
@@ -2959,11 +2973,11 @@ namespace SYVIZA.WorkFlow.UI
 		#endregion
 
 		#region GetLoopOptionStr(select,int,string)
-		private string GetLoopOptionStr(string sql,int dtype,string dvalue)
+		private string GetLoopOptionStr(string sql,int dtype,string dvalue,ArrayList sqlParas=null)
 		{
 			string outputStr="";
 			string tempdvalue="";
-			DataTable dt=GetDataTable(sql);
+			DataTable dt=GetDataTable(sql,sqlParas);
 			tempdvalue=GetDefaultValue(dtype,dvalue);
 
 			for(int i=0;i<dt.Rows.Count;i++)
@@ -2998,10 +3012,10 @@ namespace SYVIZA.WorkFlow.UI
 		}
 		#endregion
 
-		private string GetLoopRCStr(string sql,int dtype,string dvalue,string cname,string rc,string eventStr)
+		private string GetLoopRCStr(string sql,int dtype,string dvalue,string cname,string rc,string eventStr,ArrayList sqlParas=null)
 		{
 			string outputStr="";
-			DataTable dt=GetDataTable(sql);
+			DataTable dt=GetDataTable(sql,sqlParas);
 			string defaultstr="";
 			string[] tempdvalue;
 			int j,k;

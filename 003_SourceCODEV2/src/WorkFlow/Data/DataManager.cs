@@ -356,8 +356,6 @@ namespace SYVIZA.WorkFlow.Engine
 
 			//创建命令,用于向数据库中添加数据
 			IDbCommand insertCommand = DAC.CreateCommand(adapter, BuilderCommandType.insertCommand);
-			if( !this.AutoBuild)
-				insertCommand.CommandText = BuilderCommandText(dataSetType, BuilderCommandType.insertCommand);
 			
 			//创建命令,用于更新数据库中的值
 			IDbCommand updateCommand = DAC.CreateCommand(adapter, BuilderCommandType.updateCommand);
@@ -366,6 +364,8 @@ namespace SYVIZA.WorkFlow.Engine
 
 			//创建命令,用于删除数据库中对应的行
 			IDbCommand deleteCommand = DAC.CreateCommand(adapter, BuilderCommandType.deleteCommand);
+			if( !this.AutoBuild)
+				deleteCommand.CommandText = BuilderCommandText(dataSetType, BuilderCommandType.deleteCommand);
 			
 			//如果外部没有设置Transcation的值的话,则由本类中生成,进行事务处理
 			if(this.Transaction == null)
@@ -448,7 +448,7 @@ namespace SYVIZA.WorkFlow.Engine
 					break;
 				case DataSetType.DataTask:
 					if(builderCommandType == BuilderCommandType.updateCommand)
-						commandText = "UPDATE T_E_WF_Task SET ActivityId = @p1 , ArriveTime = @p2 , CanAssignPerformer = @p3 , CanHangUp = @p4 , CanRelegateTo = @p5 , CanRollBack = @p6 , CanStopInstance = @p7 , InstanceID = @p8 , TaskDefineType = @p9 , TaskID = @p10 , TaskName = @p11 , TaskType = @p12 , CanSeeAttachment=@p13 , CanSeeDealInfo=@p14 ,RollBackFrom=@p15,RollFromTask=@p16,ActivityInRollBackRoute=@17,FinishTransitionInRollBackRoute=@p18 WHERE (TaskID = @p34) ";
+						commandText = "UPDATE T_E_WF_Task SET ActivityId = @p1 , ArriveTime = @p2 , CanAssignPerformer = @p3 , CanHangUp = @p4 , CanRelegateTo = @p5 , CanRollBack = @p6 , CanStopInstance = @p7 , InstanceID = @p8 , TaskDefineType = @p9 , TaskID = @p10 , TaskName = @p11 , TaskType = @p12 , CanSeeAttachment=@p13 , CanSeeDealInfo=@p14 ,RollBackFrom=@p15,RollFromTask=@p16,ActivityInRollBackRoute=@p17,FinishTransitionInRollBackRoute=@p18 WHERE (TaskID = @p34) ";
 					else
 						commandText = "DELETE FROM  T_E_WF_Task WHERE (TaskID = @p19)";
 					break;
@@ -514,7 +514,7 @@ namespace SYVIZA.WorkFlow.Engine
 		public IDbTransaction Transaction 
 		{
 			get {        
-				if (transaction != null && transaction.Connection.State != ConnectionState.Open) 
+				if (transaction != null && (transaction.Connection == null || transaction.Connection.State != ConnectionState.Open)) 
 					return null;
 				return transaction;
 			}

@@ -56,7 +56,7 @@ namespace SYVIZA.WorkFlow.Engine
 			workflowID = dr["WorkFlowId"].ToString();
 			xpdl = dr["XPDL"].ToString();
 			
-			DataInstanceState data = Utility.GetWorkFlowInstanceStateByInstanceID(instanceID);
+			DataInstanceState data = Utility.GetWorkFlowInstanceStateByInstanceID(instanceID,trans);
 			if(data.Tables["T_E_WF_InstanceState"].Rows.Count>0)
 			{
 				instanceState = int.Parse(data.Tables["T_E_WF_InstanceState"].Rows[0]["StateType"].ToString());
@@ -182,7 +182,7 @@ namespace SYVIZA.WorkFlow.Engine
 		{
 			get
 			{
-				Encoding encode = Encoding.Default; 
+				Encoding encode = Encoding.UTF8; 
 				byte [] byteArray = encode.GetBytes(xpdl); 
 				MemoryStream stream = new MemoryStream(byteArray); 
 				XmlDocument doc = new XmlDocument();

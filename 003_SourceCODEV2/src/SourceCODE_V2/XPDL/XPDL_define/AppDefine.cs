@@ -1,3 +1,4 @@
+using SYVIZA.WorkFlow.XPDL.Utility;
 using SYVIZA.WorkFlow.XPDLParser.Elements;
 namespace SYVIZA.WorkFlow.XPDLDefine
 {
@@ -45,8 +46,8 @@ namespace SYVIZA.WorkFlow.XPDLDefine
 
 		public override string ToXML()
 		{
-			string retStr = "<Application Id=\""+this.ID+"\" Name=\""+this.Name+"\">";
-			retStr += "<Description>" + Description + "</Description>";
+			string retStr = "<Application Id=\""+XmlTagFilter.toEsc(this.ID)+"\" Name=\""+XmlTagFilter.toEsc(this.Name)+"\">";
+			retStr += "<Description>" + XmlTagFilter.toEsc(Description) + "</Description>";
 			retStr += this.RealApplicationXml;
 			retStr += this.ExtendedAttributes.ToXML();
 			

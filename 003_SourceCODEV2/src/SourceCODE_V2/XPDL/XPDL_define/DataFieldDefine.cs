@@ -1,3 +1,4 @@
+using SYVIZA.WorkFlow.XPDL.Utility;
 using SYVIZA.WorkFlow.XPDLParser.Elements;
 
 namespace SYVIZA.WorkFlow.XPDLDefine
@@ -89,11 +90,11 @@ namespace SYVIZA.WorkFlow.XPDLDefine
 
 		public override string ToXML()
 		{
-			string retXml = "<DataField Id=\""+this.ID+"\" Name=\""+this.Name+"\">";
-			retXml += "<Description>" + this.Description + "</Description>";
-			retXml += "<InitialValue>" + this.InitialValue + "</InitialValue>";
-			retXml += "<Length>" + this.Length + "</Length>";
+			string retXml = "<DataField Id=\""+XmlTagFilter.toEsc(this.ID)+"\" Name=\""+XmlTagFilter.toEsc(this.Name)+"\">";
 			retXml += this.DataType.ToXML();
+			retXml += "<InitialValue>" + XmlTagFilter.toEsc(this.InitialValue) + "</InitialValue>";
+			retXml += "<Length>" + this.Length + "</Length>";
+			retXml += "<Description>" + XmlTagFilter.toEsc(this.Description) + "</Description>";
 			retXml += this.ExtendedAttributes.ToXML();
 			
 			

@@ -73,7 +73,7 @@ namespace SYVIZA.WorkFlow.XPDLDefine
 
 		public override string ToXML()
 		{
-			string retXml = "<ExtendedAttribute Name=\""+this.Name+"\" Value=\""+this.Value+"\" >";
+			string retXml = "<ExtendedAttribute Name=\""+XmlTagFilter.toEsc(this.Name)+"\" Value=\""+XmlTagFilter.toEsc(this.Value)+"\" >";
 			foreach( Node node in this.Nodes)
 			{
 				retXml += node.ToXML();

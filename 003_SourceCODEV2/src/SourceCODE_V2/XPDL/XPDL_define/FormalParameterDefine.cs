@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using SYVIZA.WorkFlow.XPDL.Utility;
 using SYVIZA.WorkFlow.XPDLParser.Elements;
 
 namespace SYVIZA.WorkFlow.XPDLDefine
@@ -119,9 +120,9 @@ namespace SYVIZA.WorkFlow.XPDLDefine
 		{
 		
 
-			string retXml = "<FormalParameter Id=\""+this.ID+"\" Index=\""+
+			string retXml = "<FormalParameter Id=\""+XmlTagFilter.toEsc(this.ID)+"\" Index=\""+
 				this.Index+"\" Mode=\""+this.ParameterMode+"\">";
-			retXml += "<Description>" + this.Description + "</Description>";
+			retXml += "<Description>" + XmlTagFilter.toEsc(this.Description) + "</Description>";
 			retXml += this.DataType.ToXML();
 			retXml += "</FormalParameter>";
 

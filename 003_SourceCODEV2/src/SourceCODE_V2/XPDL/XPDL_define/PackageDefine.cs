@@ -1,4 +1,5 @@
 using System;
+using SYVIZA.WorkFlow.XPDL.Utility;
 using SYVIZA.WorkFlow.XPDLParser.Elements;
 
 namespace SYVIZA.WorkFlow.XPDLDefine
@@ -45,7 +46,7 @@ namespace SYVIZA.WorkFlow.XPDLDefine
 		public override string ToXML()
 		{
 			
-			string result = xmlframe.Replace("idplace",this.ID).Replace("nameplace",this.Name);
+			string result = xmlframe.Replace("nameplace",XmlTagFilter.toEsc(this.Name)).Replace("idplace",XmlTagFilter.toEsc(this.ID));
 			result += this.PackageHeader.ToXML();
 			result += this.Processes.ToXML();
 

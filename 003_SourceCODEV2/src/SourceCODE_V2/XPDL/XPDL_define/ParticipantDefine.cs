@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using SYVIZA.WorkFlow.XPDL.Utility;
 using SYVIZA.WorkFlow.XPDLParser.Elements;
 
 namespace SYVIZA.WorkFlow.XPDLDefine
@@ -89,9 +90,9 @@ namespace SYVIZA.WorkFlow.XPDLDefine
 
 		public override string ToXML()
 		{
-			string retXml = "<Participant Id=\""+this.ID+"\" Name=\""+this.Name+"\">";
+			string retXml = "<Participant Id=\""+XmlTagFilter.toEsc(this.ID)+"\" Name=\""+XmlTagFilter.toEsc(this.Name)+"\">";
 			retXml += "<ParticipantType Type=\""+this.ParticipantType+"\" />";
-			retXml += "<Description>" + this.Description + "</Description>";
+			retXml += "<Description>" + XmlTagFilter.toEsc(this.Description) + "</Description>";
 			retXml += this.ExternalRefrence.ToXML();
 			retXml += this.ExtendedAttributes.ToXML();
 			

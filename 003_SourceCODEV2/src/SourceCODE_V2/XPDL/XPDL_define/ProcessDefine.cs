@@ -200,7 +200,7 @@ namespace SYVIZA.WorkFlow.XPDLDefine
 			this.SaveStartActivity();
 			this.SaveEndActivity();
 
-			string result = "<WorkflowProcess AccessLevel=\"PUBLIC\" Id=\""+this.ID+"\" Name=\""+this.Name+"\">";
+			string result = "<WorkflowProcess AccessLevel=\"PUBLIC\" Id=\""+XmlTagFilter.toEsc(this.ID)+"\" Name=\""+XmlTagFilter.toEsc(this.Name)+"\">";
 			result += "<ProcessHeader DurationUnit=\"D\"><Created>"+System.DateTime.Now.ToString()+"</Created></ProcessHeader>";
 			result += this.pdActivities.ToXML();
 			result += this.pdParticipants.ToXML();

@@ -1,4 +1,5 @@
 using System;
+using SYVIZA.WorkFlow.XPDL.Utility;
 using SYVIZA.WorkFlow.XPDLParser.Elements;
 
 namespace SYVIZA.WorkFlow.XPDLDefine
@@ -74,8 +75,8 @@ namespace SYVIZA.WorkFlow.XPDLDefine
 		public override string ToXML()
 		{
 		
-			string retXml = "<Tool Id=\""+this.ID+"\" Type=\"APPLICATION\" >";
-			retXml += "<Description>" + this.Description + "</Description>";
+			string retXml = "<Tool Id=\""+XmlTagFilter.toEsc(this.ID)+"\" Type=\"APPLICATION\" >";
+			retXml += "<Description>" + XmlTagFilter.toEsc(this.Description) + "</Description>";
 			retXml += this.ActualParameters.ToXML();
 			retXml += this.ExtendedAttributes.ToXML();
 

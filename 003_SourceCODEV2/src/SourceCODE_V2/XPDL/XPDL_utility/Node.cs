@@ -96,7 +96,7 @@ namespace SYVIZA.WorkFlow.XPDL.Utility
 	{
 		public static string toEsc(string text)
 		{
-			return text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
+			return text == null ? "" : text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
 		}
 
 		public static string toNormal(string text)

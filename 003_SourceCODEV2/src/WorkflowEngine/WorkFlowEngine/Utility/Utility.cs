@@ -240,12 +240,15 @@ namespace SYVIZA.WorkFlow.Engine
 		/// </summary>
 		/// <param name="instanceID">实例标识</param>
 		/// <returns>指定流程实例的状态信息</returns>
-		public static DataInstanceState GetWorkFlowInstanceStateByInstanceID(string instanceID)
+		public static DataInstanceState GetWorkFlowInstanceStateByInstanceID(string instanceID, IDbTransaction trans = null)
 		{
 			DataInstanceState dataInstanceState = new DataInstanceState();
             IDataParameter[] dataParameters = { CreateParameter("@instanceID", DbType.String, instanceID) };
             string[] tableNames = { "T_E_WF_InstanceState" };
-            DAC.FillDataSet(ApplicationConfiguration.ConnectionString, CommandType.Text, DATAWORKFLOWINSTANCESTATE_BY_INSTANCEID_SELECT, dataInstanceState, tableNames, dataParameters);
+            if (trans != null)
+                DAC.FillDataSet(trans, CommandType.Text, DATAWORKFLOWINSTANCESTATE_BY_INSTANCEID_SELECT, dataInstanceState, tableNames, dataParameters);
+            else
+                DAC.FillDataSet(ApplicationConfiguration.ConnectionString, CommandType.Text, DATAWORKFLOWINSTANCESTATE_BY_INSTANCEID_SELECT, dataInstanceState, tableNames, dataParameters);
 			return dataInstanceState;
 		}
 		/// <summary>
@@ -902,7 +905,7 @@ namespace SYVIZA.WorkFlow.Engine
 		/// <returns>将字符串装换成XmlDocument对象</returns>
 		public static XmlDocument XMLReadFromString(string xmlStr)
 		{
-			 System.Text.Encoding encoding=System.Text.Encoding.Default;
+			 System.Text.Encoding encoding=System.Text.Encoding.UTF8;
 			 byte[] xmlByte=encoding.GetBytes(xmlStr);
             System.IO.MemoryStream stream = new System.IO.MemoryStream( xmlByte);
 			XmlDocument doc=new XmlDocument();
@@ -970,7 +973,7 @@ namespace SYVIZA.WorkFlow.Engine
 
 			ArrayList alTable=new ArrayList();
 			alTable=engine.GetInstanceTableWithID(instance);
-			DataSet ds=Utility.GetInstanceAppData(instance.InstanceID);
+			DataSet ds=Utility.GetInstanceAppData(instance.InstanceID,trans);
 			//调用前台类来保存数据
 			SYVIZA.WorkFlow.UI.SaveData sv=new SYVIZA.WorkFlow.UI.SaveData(page);
 			string strTblName="";
