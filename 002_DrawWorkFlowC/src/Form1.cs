@@ -820,6 +820,8 @@ namespace DrawWorkFlowC
 				string imgbase64string=System.Convert.ToBase64String(imgbyte);
 
 				imgGraphics.Dispose();
+				ms.Close();
+				img.Dispose();
 
 				string strsql="update T_E_WF_Define set XPDL='"+xmlDoc.InnerXml.Replace("'","''")
 					+"',WorkFlowImage='"+imgbase64string
@@ -829,7 +831,7 @@ namespace DrawWorkFlowC
 				DAC.ExecuteNonQuery(BaseFunction.Conn,CommandType.Text,strsql);
 										
 
-				MessageBox.Show("保存成功！","提示",MessageBoxButtons.OK,MessageBoxIcon.Warning);				
+				MessageBox.Show("保存成功！","提示",MessageBoxButtons.OK,MessageBoxIcon.Information);				
                
 			}
 		}

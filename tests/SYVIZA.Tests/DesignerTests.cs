@@ -117,6 +117,7 @@ namespace SYVIZA.Tests
 		public void TablesAndFormModes()
 		{
 			Designer();
+			DAC.ExecuteNonQuery(BaseFunction.Conn, CommandType.Text, "insert T_E_WF_Define (WorkFlowId,WorkFlowName,WorkFlowCatalog,XPDL) select 'w2','空','c1',XPDL from T_E_WF_Define where WorkFlowId='w1'");
 			DefWorkflow def = new DefWorkflow();
 			def.wfid = "w1";
 			def.typeid = "c1";
@@ -150,6 +151,24 @@ namespace SYVIZA.Tests
 			Assert.Equal(new object[] { false, true, false }, new object[] { reason["readwrite"], reason["readonly"], reason["hidden"] });
 			Call(def, "btnDel_Click", null, EventArgs.Empty);
 			Assert.DoesNotContain("模式1", Scalar("select XPDL from T_E_WF_Define where WorkFlowId='w1'").ToString());
+
+			Modal(() => Call(def, "btnSave_Click", null, EventArgs.Empty), delegate(Form f)
+			{
+				foreach (Control c in f.Controls) if (c is TextBox) c.Text = "经理's";
+				f.DialogResult = DialogResult.OK;
+			});
+			Call(def, "treeMode_AfterSelect", null, new TreeViewEventArgs(Field<TreeView>(def, "treeMode").Nodes[0].Nodes[0]));
+			Assert.Equal("经理's", Field<DataGrid>(def, "dgField").Tag);
+
+			DefWorkflow empty = new DefWorkflow();
+			empty.wfid = "w2";
+			empty.typeid = "c1";
+			empty.Show();
+			Assert.Empty(Modal(() => Call(empty, "btnSave_Click", null, EventArgs.Empty), delegate(Form f)
+			{
+				foreach (Control c in f.Controls) if (c is TextBox) c.Text = "模式2";
+				f.DialogResult = DialogResult.OK;
+			}));
 		}
 
 		private static readonly string[] tools = { "btnKs", "btnPt", "btnPt2", "btnDll", "btnYj", "btnJs", "btnXor", "btnAnd", "btnXorNode", "btnAndNode", "btnYd" };
@@ -201,7 +220,10 @@ namespace SYVIZA.Tests
 			FlowStatus agree = Node(f, "btnPt2", 230, 50);
 			FlowStatus reject = Node(f, "btnPt2", 230, 160);
 			FlowStatus merge = Node(f, "btnXorNode", 330, 100);
-			Line(f, "btnAnd", start, sign);
+			Assert.False(Line(f, "btnAnd", start, sign).isMove);
+			Tool(f, "btnAnd");
+			Assert.Equal(new[] { "你还没有选中新增线段的起始节点！" }, Modal(() => Mouse(f, 1, 600, 300)).ToArray());
+			Mouse(f, 3, 600, 300);
 			Line(f, "btnAnd", sign, agree);
 			LineStatus rejectLine = Line(f, "btnAnd", sign, reject);
 			Line(f, "btnAnd", agree, merge);
@@ -214,6 +236,17 @@ namespace SYVIZA.Tests
 			sign.PerformInfo = "e1,e2,e3";
 			sign.DefineType = 1;
 			sign.PersonCount = 2;
+			Form1.CurActivity = sign;
+			ShowProp prop = new ShowProp();
+			prop.wfid = "w1";
+			Call(prop, "ShowProp_Load", null, EventArgs.Empty);
+			Field<ComboBox>(prop, "selType").Text = "会签节点";
+			Field<RadioButton>(prop, "rdnum").Checked = true;
+			Field<TextBox>(prop, "txtNum").Text = "两";
+			Assert.Equal(new[] { "会签人数必须是整数！" }, Modal(() => Call(prop, "btnok_Click", null, EventArgs.Empty)).ToArray());
+			SelUser roles = new SelUser();
+			roles.Show();
+			Assert.Equal("经理", Field<TreeView>(roles, "treeUser").Nodes[0].Text);
 			agree.PerformInfo = "e4";
 			reject.PerformInfo = "e2";
 			Form1.CurTransition = rejectLine;

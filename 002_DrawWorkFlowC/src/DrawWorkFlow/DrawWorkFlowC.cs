@@ -207,6 +207,7 @@ namespace DrawWorkFlowC
                                 lStatus.isSelected = true;
                                 lStatus.MoveState = 1;
                                
+                                gl.Dispose();
                                 return;
                             }
                             else if (ex.X >= ((LineStatus)lStatusList[i]).lastx - 3
@@ -227,6 +228,7 @@ namespace DrawWorkFlowC
                                 lStatus.isSelected = true;
                                 lStatus.MoveState = 2;
 
+                                gl.Dispose();
                                 return;
                             }
 
@@ -309,7 +311,10 @@ namespace DrawWorkFlowC
                                 ((LineStatus)lStatusList[lStatusList.Count - 1]).CondType = "CONDITION";
                         }
                         else
+                        {
+                            lStatus = null;
                             MessageBox.Show("你还没有选中新增线段的起始节点！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
                         #endregion
                     }
                     break;
@@ -340,7 +345,7 @@ namespace DrawWorkFlowC
                             }
                             else if ((ex.X + gsTemp.last_x) >= 0 && (ex.Y + gsTemp.last_y) < 35)
                             {
-                                if (ex.X + gsTemp.last_x - gsTemp._w <= this.pictureBox1.Width)
+                                if (ex.X + gsTemp.last_x + gsTemp._w <= this.pictureBox1.Width)
                                     gsTemp.setLocation(ex.X, 35 - gsTemp.last_y);
                                 else
                                     gsTemp.setLocation(this.pictureBox1.Width - gsTemp._w - gsTemp.last_x, 35 - gsTemp.last_y);
@@ -388,6 +393,7 @@ namespace DrawWorkFlowC
                             }
                             p.Color = Color.Black;
                             g.DrawRectangle(p, pre_x, pre_y, w_w, h_h);
+                            p.Dispose();
                             g.Dispose();
                         
                     }
@@ -412,7 +418,7 @@ namespace DrawWorkFlowC
                             }
                             if (DrawRed)
                             {
-                                g.FillRectangle(new SolidBrush(Color.White), RedRec);
+                                g.FillRectangle(Brushes.White, RedRec);
                                 
                                 drawNode(1, g, gStatus);
                                 DrawRed = false;
@@ -450,6 +456,7 @@ namespace DrawWorkFlowC
                             }
                             paint.Color = Color.Black;
                             g.DrawLine(paint, lStatus._x1, lStatus._y1, ex.X, ex.Y);
+                            paint.Dispose();
 
                             lStatus._x2 = ex.X;
                             lStatus._y2 = ex.Y;
@@ -464,12 +471,12 @@ namespace DrawWorkFlowC
                             if (lStatus.MoveState == 1)
                             {
                                 g.DrawLine(paint, lStatus.x1, lStatus.y1, lStatus.x2, lStatus.y2);
-                                g.DrawLine(new Pen(Color.White), lStatus.x1, lStatus.y1, lStatus.x2, lStatus.y2);
+                                g.DrawLine(Pens.White, lStatus.x1, lStatus.y1, lStatus.x2, lStatus.y2);
                             }
                             else if (lStatus.MoveState == 2)
                             {
                                 g.DrawLine(paint, lStatus.PreX2, lStatus.PreY2, lStatus.lastx, lStatus.lasty);
-                                g.DrawLine(new Pen(Color.White), lStatus.PreX2, lStatus.PreY2, lStatus.lastx, lStatus.lasty);
+                                g.DrawLine(Pens.White, lStatus.PreX2, lStatus.PreY2, lStatus.lastx, lStatus.lasty);
                             }
                             else if (lStatus.MoveState == 3)
                             {
@@ -489,8 +496,8 @@ namespace DrawWorkFlowC
                                                 drawNode(1, g, gStatus);
                                                 DrawRed = true;
 
-                                                g.FillRectangle(new SolidBrush(Color.Red), gStatus.LeftPoint.X - 8, gStatus.LeftPoint.Y - 7, 15, 15);
-                                                g.FillRectangle(new SolidBrush(Color.White), gStatus.LeftPoint.X - 5, gStatus.LeftPoint.Y - 4, 9, 9);
+                                                g.FillRectangle(Brushes.Red, gStatus.LeftPoint.X - 8, gStatus.LeftPoint.Y - 7, 15, 15);
+                                                g.FillRectangle(Brushes.White, gStatus.LeftPoint.X - 5, gStatus.LeftPoint.Y - 4, 9, 9);
                                                 RedRec.X = gStatus.LeftPoint.X - 8;
                                                 RedRec.Y = gStatus.LeftPoint.Y - 7;
                                                 break;
@@ -503,8 +510,8 @@ namespace DrawWorkFlowC
                                                 drawNode(1, g, gStatus);
                                                 DrawRed = true;
 
-                                                g.FillRectangle(new SolidBrush(Color.Red), gStatus.TopPoint.X - 8, gStatus.TopPoint.Y - 7, 15, 15);
-                                                g.FillRectangle(new SolidBrush(Color.White), gStatus.TopPoint.X - 5, gStatus.TopPoint.Y - 4, 9, 9);
+                                                g.FillRectangle(Brushes.Red, gStatus.TopPoint.X - 8, gStatus.TopPoint.Y - 7, 15, 15);
+                                                g.FillRectangle(Brushes.White, gStatus.TopPoint.X - 5, gStatus.TopPoint.Y - 4, 9, 9);
 
                                                 RedRec.X = gStatus.TopPoint.X - 8;
                                                 RedRec.Y = gStatus.TopPoint.Y - 7;
@@ -518,8 +525,8 @@ namespace DrawWorkFlowC
                                                 drawNode(1, g, gStatus);
                                                 DrawRed = true;
 
-                                                g.FillRectangle(new SolidBrush(Color.Red), gStatus.RightPoint.X - 8, gStatus.RightPoint.Y - 7, 15, 15);
-                                                g.FillRectangle(new SolidBrush(Color.White), gStatus.RightPoint.X - 5, gStatus.RightPoint.Y - 4, 9, 9);
+                                                g.FillRectangle(Brushes.Red, gStatus.RightPoint.X - 8, gStatus.RightPoint.Y - 7, 15, 15);
+                                                g.FillRectangle(Brushes.White, gStatus.RightPoint.X - 5, gStatus.RightPoint.Y - 4, 9, 9);
 
                                                 RedRec.X = gStatus.RightPoint.X - 8;
                                                 RedRec.Y = gStatus.RightPoint.Y - 7;
@@ -534,8 +541,8 @@ namespace DrawWorkFlowC
                                                 drawNode(1, g, gStatus);
                                                 DrawRed = true;
 
-                                                g.FillRectangle(new SolidBrush(Color.Red), gStatus.BottomPoint.X - 8, gStatus.BottomPoint.Y - 7, 15, 15);
-                                                g.FillRectangle(new SolidBrush(Color.White), gStatus.BottomPoint.X - 5, gStatus.BottomPoint.Y - 4, 9, 9);
+                                                g.FillRectangle(Brushes.Red, gStatus.BottomPoint.X - 8, gStatus.BottomPoint.Y - 7, 15, 15);
+                                                g.FillRectangle(Brushes.White, gStatus.BottomPoint.X - 5, gStatus.BottomPoint.Y - 4, 9, 9);
 
                                                 RedRec.X = gStatus.BottomPoint.X - 8;
                                                 RedRec.Y = gStatus.BottomPoint.Y - 7;
@@ -586,6 +593,7 @@ namespace DrawWorkFlowC
                                     lStatus.lasty = ex.Y;
                                 }
                             }
+                            paint.Dispose();
 
 
 
@@ -619,7 +627,10 @@ namespace DrawWorkFlowC
 
                         Graphics g = this.pictureBox1.CreateGraphics();
                         if (gStatus == null)
+                        {
+                            g.Dispose();
                             return;
+                        }
 
 
                         if (lStatus.isSelected && lStatus.MoveState == 1)
@@ -807,12 +818,11 @@ namespace DrawWorkFlowC
                         }
                         else
                         {
-                            g.DrawLine(new Pen(Color.White), lStatus._x1, lStatus._y1, lStatus._x2, lStatus._y2);
+                            g.DrawLine(Pens.White, lStatus._x1, lStatus._y1, lStatus._x2, lStatus._y2);
                             g.Dispose();
                             lStatus._x2 = ex.X;
                             lStatus._y2 = ex.Y;
-                            if (lStatus.MoveState != 5)
-                                lStatus.isMove = false;
+                            lStatus.isMove = false;
                             for (int i = 0; i < gStatusList.Count; i++)
                             {
                                 if (lStatus._x2 >= ((FlowStatus)gStatusList[i])._x &&

@@ -33,13 +33,14 @@ namespace DrawWorkFlowC
 		public static string LoadXmlDoc(XmlDocument xmlDoc, string wfid)
 		{
 			string name = "";
-			IDataReader dr = DAC.ExecuteReader(Conn, CommandType.Text, "SELECT XPDL,WorkFlowName FROM T_E_WF_Define where workflowid='" + wfid.Replace("'", "''") + "'");
-			if (dr.Read())
+			using (IDataReader dr = DAC.ExecuteReader(Conn, CommandType.Text, "SELECT XPDL,WorkFlowName FROM T_E_WF_Define where workflowid='" + wfid.Replace("'", "''") + "'"))
 			{
-				xmlDoc.LoadXml(dr[0].ToString());
-				name = dr[1].ToString();
+				if (dr.Read())
+				{
+					xmlDoc.LoadXml(dr[0].ToString());
+					name = dr[1].ToString();
+				}
 			}
-			dr.Close();
 			return name;
 		}
 

@@ -611,8 +611,16 @@ namespace DrawWorkFlowC
 			}
 		}
 
+		//XPath 中的字符串值，含单引号时用 concat 拼接
+		private static string XPathText(string value)
+		{
+			return value.IndexOf('\'') < 0 ? "'" + value + "'" : "concat('" + value.Replace("'", "',\"'\",'") + "')";
+		}
+
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
+			if (ds.Tables.Count == 0)
+				return;
 			string tempstr = dgField.Tag == null?"":dgField.Tag.ToString();
 			string title = BaseFunction.InputBoxB("输入框","请输入模式名称:",tempstr);
 			if (title != "")
@@ -624,7 +632,7 @@ namespace DrawWorkFlowC
 				XmlNode tempNode;
 				if (dgField.Tag != null && dgField.Tag.ToString()!="")
 				{
-					tempNode = xmlApplications.SelectSingleNode("//Application[@Id='"+dgField.Tag.ToString()+"']");
+					tempNode = xmlApplications.SelectSingleNode("//Application[@Id="+XPathText(dgField.Tag.ToString())+"]");
 					xmlApplications.RemoveChild(tempNode);
 				}
 				XmlElement xmlApplication =  xmlDoc.CreateElement("Application");
@@ -679,7 +687,7 @@ namespace DrawWorkFlowC
 				LoadXmlDoc(xmlDoc ,wfid);
 				XmlElement root = xmlDoc.DocumentElement;
 				XmlNode list = (XmlNode)root.GetElementsByTagName("Applications")[0];
-				XmlNode styleNode = list.SelectSingleNode("//Application[@Id='"+e.Node.Text+"']");
+				XmlNode styleNode = list.SelectSingleNode("//Application[@Id="+XPathText(e.Node.Text)+"]");
 				XmlNodeList subList = styleNode.ChildNodes[0].ChildNodes;
 				ds = new DataSet();
 				ds.Tables.Add("tblStyle");
@@ -729,7 +737,7 @@ namespace DrawWorkFlowC
 				XmlNode tempNode;
 				if (dgField.Tag.ToString()!="")
 				{
-					tempNode = xmlApplications.SelectSingleNode("//Application[@Id='"+dgField.Tag.ToString()+"']");
+					tempNode = xmlApplications.SelectSingleNode("//Application[@Id="+XPathText(dgField.Tag.ToString())+"]");
 					xmlApplications.RemoveChild(tempNode);
 				}
 				string sql  = "update T_E_WF_Define set WorkFlowName='"+SqlText(txtname.Text)+"',XPDL='"+xmlDoc.InnerXml.Replace("'","''")+"' where WorkFlowId='"+SqlText(wfid)+"'";	

@@ -20,10 +20,10 @@ namespace DrawWorkFlowC
 
             #region 绘图
             //清除画板白色矩形
-            Pen pen = new Pen(Color.White);
+            Pen pen = Pens.White;
             gDC.DrawRectangle(pen, gStatus._x, gStatus._y, gStatus._w, gStatus._h);
-            gDC.FillRectangle(new SolidBrush(Color.White), gStatus._x, gStatus._y, gStatus._w, gStatus._h);
-            gDC.FillRectangle(new SolidBrush(Color.White), 0, 0, this.Width, this.Height);
+            gDC.FillRectangle(Brushes.White, gStatus._x, gStatus._y, gStatus._w, gStatus._h);
+            gDC.FillRectangle(Brushes.White, 0, 0, this.Width, this.Height);
 
             // 对内存数据列表循环绘制流程图节点框
             for (int i = 0; i < gStatusList.Count; i++)
@@ -118,7 +118,7 @@ namespace DrawWorkFlowC
                             lStatus.y4 = lStatus._y2;
                             lStatus.LineType = 3;
                             //绘制箭头批示线方向
-                            Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 - 12), new Point(lStatus._x2 + lStatus.beginNode._w / 2 - 4, lStatus._y2 - 12) };
+                            Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 - 12), new Point(lStatus._x2 + lStatus.endNode._w / 2 - 4, lStatus._y2 - 12) };
                             lStatus.tPoint = tPoint;
                         }
                         else //目标(x2,y2)在源(x2,y2)的正上方
@@ -131,7 +131,7 @@ namespace DrawWorkFlowC
                             lStatus.y3 = lStatus._y2 + lStatus.beginNode._h / 2;
                             lStatus.LineType = 1;
                             //绘制箭头批示线方向
-                            Point[] tPoint = { new Point(lStatus._x2 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 - 4) };
+                            Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 - 4) };
                             lStatus.tPoint = tPoint;
                         }
                     }
@@ -147,7 +147,7 @@ namespace DrawWorkFlowC
                         lStatus.y4 = lStatus._y2 + lStatus.beginNode._h;
                         lStatus.LineType = 3;
                         //绘制箭头批示线方向
-                        Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2 + lStatus.endNode._h), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 + lStatus.endNode._h + 12), new Point(lStatus._x2 + lStatus.beginNode._w / 2 - 4, lStatus._y2 + lStatus.endNode._h + 12) };
+                        Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2 + lStatus.endNode._h), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 + lStatus.endNode._h + 12), new Point(lStatus._x2 + lStatus.endNode._w / 2 - 4, lStatus._y2 + lStatus.endNode._h + 12) };
                         lStatus.tPoint = tPoint;
                     }
                     else //目标(x2,y2)在源(x2,y2)的左方
@@ -160,7 +160,7 @@ namespace DrawWorkFlowC
                         lStatus.y3 = lStatus._y2 + lStatus.beginNode._h / 2;
                         lStatus.LineType = 1;
                         //绘制箭头批示线方向
-                        Point[] tPoint = { new Point(lStatus._x2 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 - 4) };
+                        Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 - 4) };
                         lStatus.tPoint = tPoint;
                     }
                 }//判断恢复到正常状态下箭头的走向
@@ -168,19 +168,20 @@ namespace DrawWorkFlowC
                 //绘制画笔图片划线的方式
                 Pen p = new Pen(lStatus.PenColor);//颜色设置
                 Font drawfont = new Font("宋体", 10);
+                SolidBrush brush = new SolidBrush(lStatus.PenColor);
                 if (lStatus.LineType == 1)
                 {
-                    gDC.DrawLine(new Pen(Color.Black), lStatus.x1, lStatus.y1, lStatus.x2, lStatus.y2);
-                    gDC.DrawLine(new Pen(Color.Black), lStatus.x2, lStatus.y2, lStatus.x3, lStatus.y3);
+                    gDC.DrawLine(Pens.Black, lStatus.x1, lStatus.y1, lStatus.x2, lStatus.y2);
+                    gDC.DrawLine(Pens.Black, lStatus.x2, lStatus.y2, lStatus.x3, lStatus.y3);
                     //最后一个点
                     lStatus.lastx = lStatus.x3;
                     lStatus.lasty = lStatus.y3;
                 }
                 else if (lStatus.LineType == 2 || lStatus.LineType == 3)
                 {
-                    gDC.DrawLine(new Pen(Color.Black), lStatus.x1, lStatus.y1, lStatus.x2, lStatus.y2);
-                    gDC.DrawLine(new Pen(Color.Black), lStatus.x2, lStatus.y2, lStatus.x3, lStatus.y3);
-                    gDC.DrawLine(new Pen(Color.Black), lStatus.x3, lStatus.y3, lStatus.x4, lStatus.y4);
+                    gDC.DrawLine(Pens.Black, lStatus.x1, lStatus.y1, lStatus.x2, lStatus.y2);
+                    gDC.DrawLine(Pens.Black, lStatus.x2, lStatus.y2, lStatus.x3, lStatus.y3);
+                    gDC.DrawLine(Pens.Black, lStatus.x3, lStatus.y3, lStatus.x4, lStatus.y4);
                     //最后一个点
                     lStatus.lastx = lStatus.x4;
                     lStatus.lasty = lStatus.y4;
@@ -214,7 +215,7 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x4;
@@ -255,7 +256,7 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x3 + (lStatus.x4 - lStatus.x3) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y3 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x3 + (lStatus.x4 - lStatus.x3) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y3 - 14);
 
                     }
 
@@ -266,7 +267,7 @@ namespace DrawWorkFlowC
                     lStatus.lasty = lStatus.y6;
 
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 - 4) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 - 4) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 6)
@@ -301,14 +302,14 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x5;
                     lStatus.lasty = lStatus.y5;
 
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 - 12), new Point(lStatus._x2 + lStatus.beginNode._w / 2 - 4, lStatus._y2 - 12) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 - 12), new Point(lStatus._x2 + lStatus.endNode._w / 2 - 4, lStatus._y2 - 12) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 7)
@@ -342,13 +343,13 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x5;
                     lStatus.lasty = lStatus.y5;
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2 + lStatus.endNode._h), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 + lStatus.endNode._h + 12), new Point(lStatus._x2 + lStatus.beginNode._w / 2 - 4, lStatus._y2 + lStatus.endNode._h + 12) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2 + lStatus.endNode._h), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 + lStatus.endNode._h + 12), new Point(lStatus._x2 + lStatus.endNode._w / 2 - 4, lStatus._y2 + lStatus.endNode._h + 12) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 8)
@@ -387,7 +388,7 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x3 + (lStatus.x4 - lStatus.x3) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y3 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x3 + (lStatus.x4 - lStatus.x3) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y3 - 14);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x6;
@@ -422,14 +423,14 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x4;
                     lStatus.lasty = lStatus.y4;
 
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 - 4) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 - 4) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 10)
@@ -464,14 +465,14 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x3 + (lStatus.x4 - lStatus.x3) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y3 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x3 + (lStatus.x4 - lStatus.x3) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y3 - 14);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x5;
                     lStatus.lasty = lStatus.y5;
 
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 - 12), new Point(lStatus._x2 + lStatus.beginNode._w / 2 - 4, lStatus._y2 - 12) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 - 12), new Point(lStatus._x2 + lStatus.endNode._w / 2 - 4, lStatus._y2 - 12) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 11)
@@ -506,14 +507,14 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x5;
                     lStatus.lasty = lStatus.y5;
 
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2 + lStatus.endNode._h), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 + lStatus.endNode._h + 12), new Point(lStatus._x2 + lStatus.beginNode._w / 2 - 4, lStatus._y2 + lStatus.endNode._h + 12) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2 + lStatus.endNode._h), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 + lStatus.endNode._h + 12), new Point(lStatus._x2 + lStatus.endNode._w / 2 - 4, lStatus._y2 + lStatus.endNode._h + 12) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 12)
@@ -548,7 +549,7 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
                     }
 
                     //最后一个点
@@ -587,7 +588,7 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
                     }
 
                     //最后一个点
@@ -595,7 +596,7 @@ namespace DrawWorkFlowC
                     lStatus.lasty = lStatus.y5;
 
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 - 4) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 - 4) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 14)
@@ -627,13 +628,13 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x4;
                     lStatus.lasty = lStatus.y4;
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 - 12), new Point(lStatus._x2 + lStatus.beginNode._w / 2 - 4, lStatus._y2 - 12) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 - 12), new Point(lStatus._x2 + lStatus.endNode._w / 2 - 4, lStatus._y2 - 12) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 15)
@@ -671,13 +672,13 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x6;
                     lStatus.lasty = lStatus.y6;
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2 + lStatus.endNode._h), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 + lStatus.endNode._h + 12), new Point(lStatus._x2 + lStatus.beginNode._w / 2 - 4, lStatus._y2 + lStatus.endNode._h + 12) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2 + lStatus.endNode._h), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 + lStatus.endNode._h + 12), new Point(lStatus._x2 + lStatus.endNode._w / 2 - 4, lStatus._y2 + lStatus.endNode._h + 12) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 16)
@@ -712,7 +713,7 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x5;
@@ -750,14 +751,14 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x5;
                     lStatus.lasty = lStatus.y5;
 
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.beginNode._w, lStatus._y2 + lStatus.beginNode._h / 2 - 4) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 + 4), new Point(lStatus._x2 + 12 + lStatus.endNode._w, lStatus._y2 + lStatus.endNode._h / 2 - 4) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 18)
@@ -795,13 +796,13 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x4 + (lStatus.x5 - lStatus.x4) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y4 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x4 + (lStatus.x5 - lStatus.x4) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y4 - 14);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x6;
                     lStatus.lasty = lStatus.y6;
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 - 12), new Point(lStatus._x2 + lStatus.beginNode._w / 2 - 4, lStatus._y2 - 12) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 - 12), new Point(lStatus._x2 + lStatus.endNode._w / 2 - 4, lStatus._y2 - 12) };
                     lStatus.tPoint = tPoint;
                 }
                 else if (lStatus.LineType == 19)
@@ -833,18 +834,21 @@ namespace DrawWorkFlowC
                     //添加显示文字
                     if (lStatus.lType != "xor")
                     {
-                        gDC.DrawString(lStatus.TransitionName, drawfont, new SolidBrush(lStatus.PenColor), lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
+                        gDC.DrawString(lStatus.TransitionName, drawfont, brush, lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - lStatus.TransitionName.Length * 14 / 2, lStatus.y2 - 14);
                     }
                     //最后一个点
                     lStatus.lastx = lStatus.x4;
                     lStatus.lasty = lStatus.y4;
                     //绘制箭头批示线方向
-                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2 + lStatus.endNode._h), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 + lStatus.endNode._h + 12), new Point(lStatus._x2 + lStatus.beginNode._w / 2 - 4, lStatus._y2 + lStatus.endNode._h + 12) };
+                    Point[] tPoint = { new Point(lStatus._x2 + lStatus.endNode._w / 2, lStatus._y2 + lStatus.endNode._h), new Point(lStatus._x2 + lStatus.endNode._w / 2 + 4, lStatus._y2 + lStatus.endNode._h + 12), new Point(lStatus._x2 + lStatus.endNode._w / 2 - 4, lStatus._y2 + lStatus.endNode._h + 12) };
                     lStatus.tPoint = tPoint;
                 }
                 //绘制箭头批示线方向
                 gDC.DrawPolygon(p, lStatus.tPoint);
-                gDC.FillPolygon(new SolidBrush(lStatus.PenColor), lStatus.tPoint);
+                gDC.FillPolygon(brush, lStatus.tPoint);
+                p.Dispose();
+                drawfont.Dispose();
+                brush.Dispose();
             }
             #endregion
 

@@ -85,8 +85,8 @@ namespace DrawWorkFlowC
             repaint(g);
             g.Dispose();
             System.Drawing.Imaging.ImageFormat[] formats = { System.Drawing.Imaging.ImageFormat.Bmp, System.Drawing.Imaging.ImageFormat.Jpeg, System.Drawing.Imaging.ImageFormat.Gif };
-            img.Save(dlgSave.FileName, formats[Math.Max(0, dlgSave.FilterIndex - 1)]);
-            img.Dispose();
+            using (img)
+                img.Save(dlgSave.FileName, formats[Math.Max(0, dlgSave.FilterIndex - 1)]);
         }
     }
 }

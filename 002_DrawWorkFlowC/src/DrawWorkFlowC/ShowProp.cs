@@ -99,6 +99,7 @@ namespace DrawWorkFlowC
 				{
 					components.Dispose();
 				}
+				selUser.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -1011,6 +1012,12 @@ namespace DrawWorkFlowC
 
 		private void btnok_Click(object sender, System.EventArgs e)
 		{
+			int personCount;
+			if(selType.Text=="会签节点" && rdnum.Checked && !int.TryParse(txtNum.Text, out personCount))
+			{
+				MessageBox.Show("会签人数必须是整数！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
 			Form1.CurActivity.ActivityName=txtName.Text;
 			if(txtMode.Text=="手工")
 				Form1.CurActivity.FinishMode="Manual";

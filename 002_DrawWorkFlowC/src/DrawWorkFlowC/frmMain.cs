@@ -444,7 +444,7 @@ namespace DrawWorkFlowC
 
 		private void treeMember_DoubleClick(object sender, System.EventArgs e)
 		{
-			if (treeMember.SelectedNode.Tag ==null)return;
+			if (treeMember.SelectedNode == null || treeMember.SelectedNode.Tag ==null)return;
 			if(treeMember.SelectedNode.Tag.ToString()=="doit")
 			{
 				for(int i=0;i<this.MdiChildren.Length;i++)
@@ -650,7 +650,7 @@ namespace DrawWorkFlowC
 			pt.Y = e.Y;
 			pt = treeMember.PointToClient(pt);
 			aimNode = treeMember.GetNodeAt(pt);
-			if(IsDragEnable(aimNode,OriNode) && IsDragRight(aimNode,OriNode))
+			if(aimNode != null && IsDragEnable(aimNode,OriNode) && IsDragRight(aimNode,OriNode))
 			{
 				if (OriNode != aimNode)
 				{

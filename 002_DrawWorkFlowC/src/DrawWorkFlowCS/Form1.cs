@@ -237,7 +237,7 @@ namespace DrawWorkFlowC
                     lStatus.y1 = BeginStatus.BottomPoint.Y;
                     lStatus.x2 = BeginStatus.BottomPoint.X;
                     lStatus.y2 = BeginStatus.BottomPoint.Y + 50;
-                    lStatus.x3 = EndStatus.RightPoint.X + (BeginStatus.LeftPoint.X - EndStatus.RightPoint.X) / 2;
+                    lStatus.x3 = BeginStatus.LeftPoint.X < EndStatus.RightPoint.X ? EndStatus.RightPoint.X + 50 : EndStatus.RightPoint.X + (BeginStatus.LeftPoint.X - EndStatus.RightPoint.X) / 2;
                     lStatus.y3 = lStatus.y2;
                     lStatus.x4 = lStatus.x3;
                     lStatus.y4 = EndStatus.RightPoint.Y;

@@ -398,6 +398,7 @@ namespace DrawWorkFlowC
             }
             mutex.ReleaseMutex();
             Application.Run(new frmMain());
+            GC.KeepAlive(mutex);
         }
         private void PaintForm(object sender, PaintEventArgs e)
         {
@@ -412,7 +413,7 @@ namespace DrawWorkFlowC
                 startF.dblStatusId = 1;
                 startF.strStatusName = "状态1";
                 gStatus = startF;
-                e.Graphics.FillRectangle(new SolidBrush(Color.White), 0, 0, Width, Height);
+                e.Graphics.FillRectangle(Brushes.White, 0, 0, Width, Height);
                 repaint(e.Graphics);
                 gStatus = current;
                 lStatus = currentLine;

@@ -123,6 +123,8 @@ namespace DrawWorkFlowC
 
             if (SelType == "")
             {
+                //未指定选择类型时列出全部角色
+                dt = DAC.ExecuteDataset(BaseFunction.Conn, CommandType.Text, "SELECT RoleID,RoleName FROM T_E_Sys_Role ORDER BY RoleID").Tables[0];
                 treeUser.ShowLines = false;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
@@ -175,7 +177,7 @@ namespace DrawWorkFlowC
                 for (int i = 0; i < node.Nodes.Count; i++)
                 {
                     onenode = node.Nodes[i];
-                    if (onenode.Checked) if (onenode.ImageIndex == 2 || SelType == "Part" || SelType == "Role")
+                    if (onenode.Checked) if (onenode.ImageIndex == 2 || SelType == "Part")
                             if (iFlag == 0) strnode = strnode + onenode.Text + ",";
                             else
                                 if (SelType == "User" || SelType == "Role") strnode = strnode + ((String[])onenode.Tag)[0] + ",";

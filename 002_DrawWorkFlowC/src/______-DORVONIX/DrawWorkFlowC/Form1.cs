@@ -16,6 +16,7 @@ namespace DrawWorkFlowC
 				cGround = Color.White;
 			else
 				cGround = lStatus.PenColor;
+			SolidBrush groundBrush = new SolidBrush(cGround);
 
 			if(lStatus.LineType==1)
 			{
@@ -30,7 +31,7 @@ namespace DrawWorkFlowC
 			}
 			else if(lStatus.LineType==4)
 			{
-				g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2 - lStatus.TransitionName.Length*14/2,lStatus.y2+(lStatus.y3-lStatus.y2)/2);
+				g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2 - lStatus.TransitionName.Length*14/2,lStatus.y2+(lStatus.y3-lStatus.y2)/2);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -40,7 +41,7 @@ namespace DrawWorkFlowC
 			else if(lStatus.LineType==5)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x3+(lStatus.x4-lStatus.x3)/2-lStatus.TransitionName.Length*14/2,lStatus.y3-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x3+(lStatus.x4-lStatus.x3)/2-lStatus.TransitionName.Length*14/2,lStatus.y3-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -48,16 +49,16 @@ namespace DrawWorkFlowC
 				g.DrawLine(drawPen,lStatus.x5,lStatus.y5,lStatus.x6,lStatus.y6);
 				Point[] Pt = 
 					{
-						new Point(lStatus._x2+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2),
-						new Point(lStatus._x2+12+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2+4),
-						new Point(lStatus._x2+12+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2-4)
+						new Point(lStatus._x2+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2),
+						new Point(lStatus._x2+12+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2+4),
+						new Point(lStatus._x2+12+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2-4)
 					};
 				lStatus.tPoint=Pt;
 			}
 			else if(lStatus.LineType==6)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2 - lStatus.TransitionName.Length*14/2,lStatus.y2+(lStatus.y3-lStatus.y2)/2);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2 - lStatus.TransitionName.Length*14/2,lStatus.y2+(lStatus.y3-lStatus.y2)/2);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -66,7 +67,7 @@ namespace DrawWorkFlowC
 					{
 						new Point(lStatus._x2+lStatus.endNode._w/2,lStatus._y2),
 						new Point(lStatus._x2+lStatus.endNode._w/2+4,lStatus._y2-12),
-						new Point(lStatus._x2+lStatus.beginNode._w/2-4,lStatus._y2-12)
+						new Point(lStatus._x2+lStatus.endNode._w/2-4,lStatus._y2-12)
 					};
 				lStatus.tPoint=Pt;
 
@@ -74,7 +75,7 @@ namespace DrawWorkFlowC
 			else if(lStatus.LineType==7)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2 - lStatus.TransitionName.Length*14/2,lStatus.y2+(lStatus.y3-lStatus.y2)/2);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2 - lStatus.TransitionName.Length*14/2,lStatus.y2+(lStatus.y3-lStatus.y2)/2);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -83,14 +84,14 @@ namespace DrawWorkFlowC
 					{
 						new Point(lStatus._x2+lStatus.endNode._w/2, lStatus._y2+lStatus.endNode._h),
 						new Point(lStatus._x2+lStatus.endNode._w/2+4, lStatus._y2+lStatus.endNode._h+12),
-						new Point(lStatus._x2+lStatus.beginNode._w/2-4, lStatus._y2+lStatus.endNode._h+12)
+						new Point(lStatus._x2+lStatus.endNode._w/2-4, lStatus._y2+lStatus.endNode._h+12)
 					};
 				lStatus.tPoint=Pt;
 			}
 			else if(lStatus.LineType==8)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x3+(lStatus.x4-lStatus.x3)/2-lStatus.TransitionName.Length*14/2,lStatus.y3-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x3+(lStatus.x4-lStatus.x3)/2-lStatus.TransitionName.Length*14/2,lStatus.y3-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -100,22 +101,22 @@ namespace DrawWorkFlowC
 			else if(lStatus.LineType==9)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2 - lStatus.TransitionName.Length*14/2,lStatus.y2+(lStatus.y3-lStatus.y2)/2);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2 - lStatus.TransitionName.Length*14/2,lStatus.y2+(lStatus.y3-lStatus.y2)/2);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
 				Point[] Pt = 
 					{
-						new Point(lStatus._x2+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2),
-						new Point(lStatus._x2+12+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2+4),
-						new Point(lStatus._x2+12+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2-4)
+						new Point(lStatus._x2+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2),
+						new Point(lStatus._x2+12+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2+4),
+						new Point(lStatus._x2+12+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2-4)
 					};
 				lStatus.tPoint=Pt;
 			}
 			else if(lStatus.LineType==10)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x3+(lStatus.x4-lStatus.x3)/2-lStatus.TransitionName.Length*14/2,lStatus.y3-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x3+(lStatus.x4-lStatus.x3)/2-lStatus.TransitionName.Length*14/2,lStatus.y3-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -124,14 +125,14 @@ namespace DrawWorkFlowC
 					{
 						new Point(lStatus._x2+lStatus.endNode._w/2, lStatus._y2),
 						new Point(lStatus._x2+lStatus.endNode._w/2+4, lStatus._y2-12),
-						new Point(lStatus._x2+lStatus.beginNode._w/2-4, lStatus._y2-12)
+						new Point(lStatus._x2+lStatus.endNode._w/2-4, lStatus._y2-12)
 					};
 				lStatus.tPoint=Pt;
 			}
 			else if(lStatus.LineType==11)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2 - lStatus.TransitionName.Length*14/2,lStatus.y2+(lStatus.y3-lStatus.y2)/2);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2 - lStatus.TransitionName.Length*14/2,lStatus.y2+(lStatus.y3-lStatus.y2)/2);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -140,14 +141,14 @@ namespace DrawWorkFlowC
 					{
 						new Point(lStatus._x2+lStatus.endNode._w/2, lStatus._y2+lStatus.endNode._h),
 						new Point(lStatus._x2+lStatus.endNode._w/2+4, lStatus._y2+lStatus.endNode._h+12),
-						new Point(lStatus._x2+lStatus.beginNode._w/2-4, lStatus._y2+lStatus.endNode._h+12)
+						new Point(lStatus._x2+lStatus.endNode._w/2-4, lStatus._y2+lStatus.endNode._h+12)
 					};
 				lStatus.tPoint=Pt;
 			}
 			else if(lStatus.LineType==12)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -156,23 +157,23 @@ namespace DrawWorkFlowC
 			else if(lStatus.LineType==13)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
 				g.DrawLine(drawPen,lStatus.x4,lStatus.y4,lStatus.x5,lStatus.y5);
 				Point[] Pt = 
 					{
-						new Point(lStatus._x2+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2),
-						new Point(lStatus._x2+12+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2+4),
-						new Point(lStatus._x2+12+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2-4)
+						new Point(lStatus._x2+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2),
+						new Point(lStatus._x2+12+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2+4),
+						new Point(lStatus._x2+12+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2-4)
 					};
 				lStatus.tPoint=Pt;
 			}
 			else if(lStatus.LineType==14)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -180,14 +181,14 @@ namespace DrawWorkFlowC
 					{
 						new Point(lStatus._x2+lStatus.endNode._w/2, lStatus._y2 ),
 						new Point(lStatus._x2+lStatus.endNode._w/2+4, lStatus._y2 -12),
-						new Point(lStatus._x2+lStatus.beginNode._w/2-4, lStatus._y2-12)
+						new Point(lStatus._x2+lStatus.endNode._w/2-4, lStatus._y2-12)
 					};
 				lStatus.tPoint=Pt;
 			}
 			else if(lStatus.LineType==15)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -197,14 +198,14 @@ namespace DrawWorkFlowC
 					{
 						new Point(lStatus._x2+lStatus.endNode._w/2, lStatus._y2+lStatus.endNode._h),
 						new Point(lStatus._x2+lStatus.endNode._w/2+4, lStatus._y2+lStatus.endNode._h+12),
-						new Point(lStatus._x2+lStatus.beginNode._w/2-4, lStatus._y2+lStatus.endNode._h+12)
+						new Point(lStatus._x2+lStatus.endNode._w/2-4, lStatus._y2+lStatus.endNode._h+12)
 					};
 				lStatus.tPoint=Pt;
 			}
 			else if(lStatus.LineType==16)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -213,23 +214,23 @@ namespace DrawWorkFlowC
 			else if(lStatus.LineType==17)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
 				g.DrawLine(drawPen,lStatus.x4,lStatus.y4,lStatus.x5,lStatus.y5);
 				Point[] Pt = 
 					{
-						new Point(lStatus._x2+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2),
-						new Point(lStatus._x2+12+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2+4),
-						new Point(lStatus._x2+12+lStatus.beginNode._w, lStatus._y2+lStatus.beginNode._h/2-4)
+						new Point(lStatus._x2+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2),
+						new Point(lStatus._x2+12+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2+4),
+						new Point(lStatus._x2+12+lStatus.endNode._w, lStatus._y2+lStatus.endNode._h/2-4)
 					};
 				lStatus.tPoint=Pt;
 			}
 			else if(lStatus.LineType==18)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x4+(lStatus.x5-lStatus.x4)/2 - lStatus.TransitionName.Length*14/2,lStatus.y4-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x4+(lStatus.x5-lStatus.x4)/2 - lStatus.TransitionName.Length*14/2,lStatus.y4-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -239,14 +240,14 @@ namespace DrawWorkFlowC
 					{
 						new Point(lStatus._x2+lStatus.endNode._w/2, lStatus._y2 ),
 						new Point(lStatus._x2+lStatus.endNode._w/2+4, lStatus._y2 -12),
-						new Point(lStatus._x2+lStatus.beginNode._w/2-4, lStatus._y2-12)
+						new Point(lStatus._x2+lStatus.endNode._w/2-4, lStatus._y2-12)
 					};
 				lStatus.tPoint=Pt;
 			}
 			else if(lStatus.LineType==19)
 			{
 				if(lStatus.lType!="xor")
-					g.DrawString(lStatus.TransitionName,myFont,new SolidBrush(cGround),lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
+					g.DrawString(lStatus.TransitionName,myFont,groundBrush,lStatus.x2+(lStatus.x3-lStatus.x2)/2 - lStatus.TransitionName.Length*14/2,lStatus.y2-14);
 				g.DrawLine(drawPen,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
 				g.DrawLine(drawPen,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
 				g.DrawLine(drawPen,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
@@ -254,7 +255,7 @@ namespace DrawWorkFlowC
 					{
 						new Point(lStatus._x2+lStatus.endNode._w/2, lStatus._y2+lStatus.endNode._h),
 						new Point(lStatus._x2+lStatus.endNode._w/2+4, lStatus._y2+lStatus.endNode._h+12),
-						new Point(lStatus._x2+lStatus.beginNode._w/2-4, lStatus._y2+lStatus.endNode._h+12)
+						new Point(lStatus._x2+lStatus.endNode._w/2-4, lStatus._y2+lStatus.endNode._h+12)
 					};
 				lStatus.tPoint=Pt;
 			}
@@ -264,16 +265,20 @@ namespace DrawWorkFlowC
 				if(lStatus.tPoint!=null)
 					if((lStatus==CurLine)&&lStatus.isMove&&lStatus.MoveState==2)
 					{
-						g.DrawPolygon(new Pen(Color.White),lStatus.tPoint);
-						g.FillPolygon(new SolidBrush(Color.White),lStatus.tPoint);
+						g.DrawPolygon(Pens.White,lStatus.tPoint);
+						g.FillPolygon(Brushes.White,lStatus.tPoint);
 					}
 					else if(lStatus.MoveState!=5)
 					{
 						g.DrawPolygon(drawPen,lStatus.tPoint);
-						g.FillPolygon(new SolidBrush(lStatus.PenColor),lStatus.tPoint);
+						using(SolidBrush arrowBrush=new SolidBrush(lStatus.PenColor))
+							g.FillPolygon(arrowBrush,lStatus.tPoint);
 					}
 				
 			}
+			groundBrush.Dispose();
+			drawPen.Dispose();
+			myFont.Dispose();
 		}
 
 		private void SetNoSelected()

@@ -342,7 +342,8 @@ namespace DrawWorkFlowC
 			
 
 			if (showname && gStatus.ActivityName!=null && gStatus.intStatusTypeId != 6 && gStatus.intStatusTypeId != 7)
-				g.DrawString(gStatus.ActivityName,nodefont,new  System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(1,132,1)),(float)gStatus.TopPoint.X-System.Text.Encoding.Default.GetBytes(gStatus.ActivityName).Length*7/2,(float)(gStatus._y+gStatus._h));
+				using(System.Drawing.SolidBrush nameBrush=new  System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(1,132,1)))
+				g.DrawString(gStatus.ActivityName,nodefont,nameBrush,(float)gStatus.TopPoint.X-System.Text.Encoding.Default.GetBytes(gStatus.ActivityName).Length*7/2,(float)(gStatus._y+gStatus._h));
 		}
 
 
@@ -371,6 +372,9 @@ namespace DrawWorkFlowC
 
 			g.DrawRectangle(mypen, objStatus.BottomPoint.X - 5,objStatus.BottomPoint.Y  - 4 ,8 , 8);
 			g.FillRectangle(mybrush, objStatus.BottomPoint.X - 4, objStatus.BottomPoint.Y - 3 , 7, 7);
+			pp.Dispose();
+			mypen.Dispose();
+			mybrush.Dispose();
 		}
 		
 		/// <summary>
@@ -382,74 +386,74 @@ namespace DrawWorkFlowC
 		{
 			if(lStatus.x1 == lStatus.x2)
 			{
-				g2.DrawRectangle(new Pen(Color.Black),lStatus.x1 - 3,lStatus.y1 + (lStatus.y2 - lStatus.y1) / 2 - 3,6,6);
-				g2.FillRectangle(new SolidBrush(Color.Lime),lStatus.x1 - 2,lStatus.y1 + (lStatus.y2 - lStatus.y1) / 2 - 2,5,5);
+				g2.DrawRectangle(Pens.Black,lStatus.x1 - 3,lStatus.y1 + (lStatus.y2 - lStatus.y1) / 2 - 3,6,6);
+				g2.FillRectangle(Brushes.Lime,lStatus.x1 - 2,lStatus.y1 + (lStatus.y2 - lStatus.y1) / 2 - 2,5,5);
 			}
 			else
 			{
-				g2.DrawRectangle(new Pen(Color.Black),lStatus.x1 + (lStatus.x2 - lStatus.x1) / 2 - 3,lStatus.y1 - 3,6,6);
-				g2.FillRectangle(new SolidBrush(Color.Lime),lStatus.x1 + (lStatus.x2 - lStatus.x1) / 2 - 2,lStatus.y1 - 2,5,5);
+				g2.DrawRectangle(Pens.Black,lStatus.x1 + (lStatus.x2 - lStatus.x1) / 2 - 3,lStatus.y1 - 3,6,6);
+				g2.FillRectangle(Brushes.Lime,lStatus.x1 + (lStatus.x2 - lStatus.x1) / 2 - 2,lStatus.y1 - 2,5,5);
 			}
 
 		
 			if(lStatus.x2 == lStatus.x3)
 			{
-				g2.DrawRectangle(new Pen(Color.Black),lStatus.x2 - 3,lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2 - 3,6,6);
-				g2.FillRectangle(new SolidBrush(Color.Lime),lStatus.x2 - 2,lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2 - 2,5,5);
+				g2.DrawRectangle(Pens.Black,lStatus.x2 - 3,lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2 - 3,6,6);
+				g2.FillRectangle(Brushes.Lime,lStatus.x2 - 2,lStatus.y2 + (lStatus.y3 - lStatus.y2) / 2 - 2,5,5);
 			}
 			else
 			{
-				g2.DrawRectangle(new Pen(Color.Black),lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - 3,lStatus.y2 - 3,6,6);
-				g2.FillRectangle(new SolidBrush(Color.Lime),lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - 2,lStatus.y2 - 2,5,5);
+				g2.DrawRectangle(Pens.Black,lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - 3,lStatus.y2 - 3,6,6);
+				g2.FillRectangle(Brushes.Lime,lStatus.x2 + (lStatus.x3 - lStatus.x2) / 2 - 2,lStatus.y2 - 2,5,5);
 			}
 
 		
 			if(lStatus.LineType != 1 && lStatus.LineType != 2)
 				if(lStatus.x3 == lStatus.x4)
 				{
-					g2.DrawRectangle(new Pen(Color.Black),lStatus.x3 - 3,lStatus.y3 + (lStatus.y4 - lStatus.y3) / 2 - 3,6,6);
-					g2.FillRectangle(new SolidBrush(Color.Lime),lStatus.x3 - 2,lStatus.y3 + (lStatus.y4 - lStatus.y3) / 2 - 2,5,5);
+					g2.DrawRectangle(Pens.Black,lStatus.x3 - 3,lStatus.y3 + (lStatus.y4 - lStatus.y3) / 2 - 3,6,6);
+					g2.FillRectangle(Brushes.Lime,lStatus.x3 - 2,lStatus.y3 + (lStatus.y4 - lStatus.y3) / 2 - 2,5,5);
 				}
 				else
 				{
-					g2.DrawRectangle(new Pen(Color.Black),lStatus.x3 + (lStatus.x4 - lStatus.x3) / 2 - 3,lStatus.y3 - 3,6,6);
-					g2.FillRectangle(new SolidBrush(Color.Lime),lStatus.x3 + (lStatus.x4 - lStatus.x3) / 2 - 2,lStatus.y3 - 2,5,5);
+					g2.DrawRectangle(Pens.Black,lStatus.x3 + (lStatus.x4 - lStatus.x3) / 2 - 3,lStatus.y3 - 3,6,6);
+					g2.FillRectangle(Brushes.Lime,lStatus.x3 + (lStatus.x4 - lStatus.x3) / 2 - 2,lStatus.y3 - 2,5,5);
 				}
 
 		
 			if(lStatus.LineType == 6 || lStatus.LineType == 7 || lStatus.LineType == 10 || lStatus.LineType == 11 || lStatus.LineType == 12 || lStatus.LineType == 13 || lStatus.LineType == 16 || lStatus.LineType == 17 || lStatus.LineType == 8||lStatus.LineType == 15 || lStatus.LineType == 18 || lStatus.LineType == 5)         									
 				if(lStatus.x4 == lStatus.x5)
 		  		{
-					g2.DrawRectangle(new Pen(Color.Black),lStatus.x4 - 3,lStatus.y4 + (lStatus.y5 - lStatus.y4) / 2 - 3,6,6);
-					g2.FillRectangle(new SolidBrush(Color.Lime),lStatus.x4 - 2,lStatus.y4 + (lStatus.y5 - lStatus.y4) / 2 - 2,5,5);
+					g2.DrawRectangle(Pens.Black,lStatus.x4 - 3,lStatus.y4 + (lStatus.y5 - lStatus.y4) / 2 - 3,6,6);
+					g2.FillRectangle(Brushes.Lime,lStatus.x4 - 2,lStatus.y4 + (lStatus.y5 - lStatus.y4) / 2 - 2,5,5);
 				}
 				else
 				{
-					g2.DrawRectangle(new Pen(Color.Black),lStatus.x4 + (lStatus.x5 - lStatus.x4) / 2 - 3,lStatus.y5 - 3   ,6,6);
-					g2.FillRectangle(new SolidBrush(Color.Lime),lStatus.x4 + (lStatus.x5 - lStatus.x4) / 2 - 2,lStatus.y4 - 2,5,5);
+					g2.DrawRectangle(Pens.Black,lStatus.x4 + (lStatus.x5 - lStatus.x4) / 2 - 3,lStatus.y5 - 3   ,6,6);
+					g2.FillRectangle(Brushes.Lime,lStatus.x4 + (lStatus.x5 - lStatus.x4) / 2 - 2,lStatus.y4 - 2,5,5);
 				}
 
 		
 			if(lStatus.LineType == 8 || lStatus.LineType == 18 || lStatus.LineType == 15 || lStatus.LineType == 5 )
 				if(lStatus.x5 == lStatus.x6)
 				{
-					g2.DrawRectangle(new Pen(Color.Black),lStatus.x5 - 3,lStatus.y5 + (lStatus.y6 - lStatus.y5) / 2 - 3,6,6);
-					g2.FillRectangle(new SolidBrush(Color.Lime),lStatus.x5 - 2,lStatus.y5 + (lStatus.y6 - lStatus.y5) / 2 - 2,5,5);
+					g2.DrawRectangle(Pens.Black,lStatus.x5 - 3,lStatus.y5 + (lStatus.y6 - lStatus.y5) / 2 - 3,6,6);
+					g2.FillRectangle(Brushes.Lime,lStatus.x5 - 2,lStatus.y5 + (lStatus.y6 - lStatus.y5) / 2 - 2,5,5);
 		      	}
 				else
 				{
-					g2.DrawRectangle(new Pen(Color.Black),lStatus.x5 + (lStatus.x6 - lStatus.x5) / 2 - 3,lStatus.y6 - 3,6,6);
-					g2.FillRectangle(new SolidBrush(Color.Lime),lStatus.x5 + (lStatus.x6 - lStatus.x5) / 2 - 2,lStatus.y5 - 2,5,5);
+					g2.DrawRectangle(Pens.Black,lStatus.x5 + (lStatus.x6 - lStatus.x5) / 2 - 3,lStatus.y6 - 3,6,6);
+					g2.FillRectangle(Brushes.Lime,lStatus.x5 + (lStatus.x6 - lStatus.x5) / 2 - 2,lStatus.y5 - 2,5,5);
 				}
 
 		
 			//起点
-			g2.DrawRectangle(new Pen(Color.Black), lStatus.x1 - 3 ,lStatus.y1 - 3 ,6, 6);
-			g2.FillRectangle(new SolidBrush(Color.Red), lStatus.x1 - 2 ,lStatus.y1 - 2 ,5, 5);
+			g2.DrawRectangle(Pens.Black, lStatus.x1 - 3 ,lStatus.y1 - 3 ,6, 6);
+			g2.FillRectangle(Brushes.Red, lStatus.x1 - 2 ,lStatus.y1 - 2 ,5, 5);
 			
 			//添加最后点
-			g2.DrawRectangle(new Pen(Color.Black), lStatus.lastx - 3 ,lStatus.lasty - 3 ,6, 6);
-			g2.FillRectangle(new SolidBrush(Color.Red), lStatus.lastx - 2 ,lStatus.lasty - 2 ,5, 5);
+			g2.DrawRectangle(Pens.Black, lStatus.lastx - 3 ,lStatus.lasty - 3 ,6, 6);
+			g2.FillRectangle(Brushes.Red, lStatus.lastx - 2 ,lStatus.lasty - 2 ,5, 5);
 
 		}
 
@@ -523,7 +527,7 @@ namespace DrawWorkFlowC
 					lStatus.y4 = y;
 					lStatus.y5 = y;	
 				}
-			
+			mypen.Dispose();
 		}
 
 		/// <summary>
@@ -535,23 +539,23 @@ namespace DrawWorkFlowC
 		{
 			if(lStatus.WhichX1 == "x2" && lStatus.WhichX2 == "x3")
 			{
-				g.DrawLine(new Pen(Color.White),lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
-				g.DrawLine(new Pen(Color.White),lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
-				g.DrawLine(new Pen(Color.White),lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
+				g.DrawLine(Pens.White,lStatus.x1,lStatus.y1,lStatus.x2,lStatus.y2);
+				g.DrawLine(Pens.White,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
+				g.DrawLine(Pens.White,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
 			}
 
 			if(lStatus.WhichX1 == "x3" && lStatus.WhichX2 == "x4")
 			{
-				g.DrawLine(new Pen(Color.White),lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
-				g.DrawLine(new Pen(Color.White),lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
-				g.DrawLine(new Pen(Color.White),lStatus.x4,lStatus.y4,lStatus.x5,lStatus.y5);
+				g.DrawLine(Pens.White,lStatus.x2,lStatus.y2,lStatus.x3,lStatus.y3);
+				g.DrawLine(Pens.White,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
+				g.DrawLine(Pens.White,lStatus.x4,lStatus.y4,lStatus.x5,lStatus.y5);
 			}
 
 			if(lStatus.WhichX1 == "x4" && lStatus.WhichX2 == "x5")
 			{
-				g.DrawLine(new Pen(Color.White),lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
-				g.DrawLine(new Pen(Color.White),lStatus.x4,lStatus.y4,lStatus.x5,lStatus.y5);
-				g.DrawLine(new Pen(Color.White),lStatus.x5,lStatus.y5,lStatus.x6,lStatus.y6);
+				g.DrawLine(Pens.White,lStatus.x3,lStatus.y3,lStatus.x4,lStatus.y4);
+				g.DrawLine(Pens.White,lStatus.x4,lStatus.y4,lStatus.x5,lStatus.y5);
+				g.DrawLine(Pens.White,lStatus.x5,lStatus.y5,lStatus.x6,lStatus.y6);
 			}
 		}
 
