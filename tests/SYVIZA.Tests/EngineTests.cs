@@ -60,7 +60,7 @@ namespace SYVIZA.Tests
 			Reset();
 			string wf = Define(Activity("1", "Start", "2|e1", "XOR", "") + Activity("2", "Normal", "2|e2", "XOR", "XOR") + Activity("3", "Normal", "2|e3", "XOR", "XOR")
 				+ Activity("4", "Normal", "2|e4", "XOR", "XOR") + Activity("5", "End", "1|1", "", "XOR"),
-				Transition("t1", "1", "2", "CONDITION", "T_App_Leave.Days &gt; 3") + Transition("t2", "1", "3", "OTHERWISE")
+				Transition("t1", "1", "2", "CONDITION", "T_App_Leave.Days &gt; 3 and isnull(T_App_Leave.Attach_filename,'') = ''") + Transition("t2", "1", "3", "OTHERWISE")
 				+ Transition("t3", "2", "4") + Transition("t4", "3", "4") + Transition("t5", "4", "5"));
 
 			Task longLeave = Start(wf, "e1", 5);
@@ -166,7 +166,7 @@ namespace SYVIZA.Tests
 		public void CountersignByHeadCount()
 		{
 			Reset();
-			string sign = Activity("2", "Sign", "2|e1,e2,e3", "XOR", "XOR").Replace("<PersonCount Value=\"0\"/>", "<PersonCount Value=\"2\"/>");
+			string sign = Activity("2", "Sign", "2|e1,e2,e3", "XOR", "XOR").Replace("<PersonCount Value=\"0\"/>", "<PersonCount Value=\"2\"/>").Replace("<PerCount Value=\"\"/>", "");
 			string wf = Define(Activity("1", "Start", "2|e1", "XOR", "") + sign + Activity("3", "Normal", "2|e4", "XOR", "XOR") + Activity("4", "Normal", "2|e2", "XOR", "XOR"),
 				Transition("t1", "1", "2") + Transition("t2", "2", "3", "AGREE") + Transition("t3", "2", "4", "REJECT"));
 			Task start = Start(wf, "e1", 2);
@@ -180,7 +180,12 @@ namespace SYVIZA.Tests
 			Assert.Equal("e2,e3", UserTasks(id));
 			task = TaskOf(id, "e3");
 			Deal(task, "e3", TaskDealType.Approve);
-			Assert.Equal("3", ((Task)task.OnEndTask()[0]).ActivityID);
+			System.Data.IDbConnection conn = SYVIZA.DB.DAC.CreateConnection(SYVIZA.SystemFramework.ApplicationConfiguration.ConnectionString);
+			conn.Open();
+			System.Data.IDbTransaction trans = conn.BeginTransaction();
+			Assert.Equal("3", ((Task)task.OnEndTask(trans)[0]).ActivityID);
+			trans.Commit();
+			conn.Close();
 			Assert.Equal("e4", UserTasks(id));
 
 			start = Start(wf, "e1", 2);
@@ -331,6 +336,14 @@ namespace SYVIZA.Tests
 			Assert.Equal("e4", UserTasks(id));
 			TaskOf(id, "e4").OnEndTask();
 			Assert.NotEqual(System.DBNull.Value, Scalar("select EndTime from T_E_WF_Instance where InstanceID='" + id + "'"));
+
+			start = Start(Define(Activity("1", "Start", "2|e1", "XOR", "") + Activity("2", "Normal", "2|e2", "XOR", "XOR") + Activity("3", "Normal", "3|nobody", "XOR", "XOR")
+				+ Activity("5", "End", "1|1", "", "XOR"), Transition("t1", "1", "2") + Transition("t2", "2", "3") + Transition("t4", "3", "5")), "e1", 2);
+			id = start.InstanceID;
+			start.OnEndTask();
+			ex = Assert.Throws<System.ApplicationException>(() => TaskOf(id, "e2").OnEndTask());
+			Assert.DoesNotContain("EXCEPTION", ex.Message);
+			Assert.Equal("e2", UserTasks(id));
 		}
 	}
 }

@@ -110,6 +110,13 @@ namespace SYVIZA.Tests
 
 			string id = Post("do=save", form, Values("input01", "3", "input02", "c", "SubTbl00Datanum", "2", "SubTbl00_0_input01", "y", "SubTbl00_0_input02", "2"), null);
 			Assert.Equal("y", Scalar("select group_concat(Item) from T_App_LeaveItem where mainid=" + id));
+
+			id = Post("do=save", form, Values("input01", "4", "input02", "d", "input03", "2026-12-03", "SubTbl00_0_input01", "z", "SubTbl00_0_input02", "3"), "SubTbl00_0_input03", "C:\\凭证.txt");
+			string edit = Get("do=edit&key=" + id);
+			Assert.Matches("name=SubTbl00_0_input01 [^>]*value=\"z\"", edit);
+			Assert.DoesNotContain("value=\"z\"", Regex.Match(edit, "SubAddBody00'>.*?</tr>").Value);
+			Post("do=save&key=" + id, form, Values("input01", "5", "input02", "d", "input03", "2026-12-03", "SubTbl00_0_input01", "z2", "SubTbl00_0_input02", "3"), "SubTbl00_0_input03", "");
+			Assert.Equal("z2|凭证.txt|proof", Scalar("select Item||'|'||Proof_filename||'|'||cast(Proof as text) from T_App_LeaveItem where mainid=" + id));
 		}
 
 		// E11：任务表单按活动的应用显示读写、只读、隐藏字段；提交的表单保存到实例，接下来的 XOR 条件用到它

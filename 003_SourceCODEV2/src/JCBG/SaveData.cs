@@ -33,7 +33,6 @@ namespace SYVIZA.WorkFlow.UI
 				if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(destDir)))
 					System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(destDir));
 
-				System.IO.FileStream fs = new System.IO.FileStream(destDir, System.IO.FileMode.Create);
 				long counts=0;
 				counts=Page.Request.Files.Get(fileTag).InputStream.Length;
 				
@@ -44,8 +43,8 @@ namespace SYVIZA.WorkFlow.UI
 				byte[] imgBytes = new byte[counts];
 				Page.Request.Files.Get(fileTag).InputStream.Read(imgBytes, 0, Convert.ToInt32(counts));
 
-				fs.Write(imgBytes, 0, Convert.ToInt32(counts));
-				fs.Close();
+				using (System.IO.FileStream fs = new System.IO.FileStream(destDir, System.IO.FileMode.Create))
+					fs.Write(imgBytes, 0, Convert.ToInt32(counts));
 				return "";
 			}
 			catch (Exception e)
@@ -82,6 +81,7 @@ namespace SYVIZA.WorkFlow.UI
 			SqlParameter[] paraMain=new SqlParameter[100];
 			SqlParameter[] paraMain2;
 			byte[] byts;
+			IDataReader myReader=null;
 			
 			string TmpFileName="",sqlVal="",strMain = "",strSql="",fieldvalue="",fieldType="",strPro="",mainid="",tmpTable="";
 			try
@@ -100,7 +100,7 @@ namespace SYVIZA.WorkFlow.UI
 
 				if( Err != "" ) throw new ArgumentException( Err );
 
-                IDataReader myReader = SYVIZA.DB.DAC.ExecuteReader( trans, CommandType.Text, sqlField );
+                myReader = SYVIZA.DB.DAC.ExecuteReader( trans, CommandType.Text, sqlField );
 
                 strMain=" insert into "+tmpTable+"(username,orgcode,";
                 paraMain=new SqlParameter[100];
@@ -329,6 +329,7 @@ namespace SYVIZA.WorkFlow.UI
             }
             catch(Exception e)
             {
+				if(myReader!=null) myReader.Close();
 				strSql="保存过程出现错误:"+e.ToString();
 				throw  new ArgumentException(strSql);
             }
@@ -345,6 +346,7 @@ namespace SYVIZA.WorkFlow.UI
 			SqlParameter[] paraMain=new SqlParameter[100];
 			SqlParameter[] paraMain2;
 			byte[] byts;
+			IDataReader myReader=null;
 			
 			string TmpFileName="",sqlVal="",strMain = "",strSql="",fieldvalue="",fieldType="",strPro="",tmpTable="";
 			try
@@ -361,7 +363,7 @@ namespace SYVIZA.WorkFlow.UI
 				string Err = CheckSav( tmpTable, sqlVal, trans, tmpInt, 2, rowID );
 				if( Err != "" ) throw new ArgumentException( Err );
 			
-				IDataReader myReader = SYVIZA.DB.DAC.ExecuteReader( trans, CommandType.Text, sqlVal );
+				myReader = SYVIZA.DB.DAC.ExecuteReader( trans, CommandType.Text, sqlVal );
 				
 				paraMain=new SqlParameter[100];
 
@@ -467,6 +469,8 @@ namespace SYVIZA.WorkFlow.UI
 				for (count2=0;count2<subtbls.Length;count2++)
 				{
 					tmpTable=subtbls[count2];
+					//原有的子表行（按修改表单中的行号），没有重新上传文件时保留原来的文件
+					DataTable oldRows=SYVIZA.DB.DAC.ExecuteDataset(trans,CommandType.Text,"select * from "+tmpTable+" where mainid="+SqlNumber(mainid)+" and maintbl='"+SqlText(tableName)+"'").Tables[0];
 					sqlVal = "delete from " + tmpTable + " where mainid=" + SqlNumber(mainid);
 					SYVIZA.DB.DAC.ExecuteNonQuery(trans, CommandType.Text, sqlVal);
 					
@@ -526,7 +530,7 @@ namespace SYVIZA.WorkFlow.UI
 										+System.DateTime.Now.Hour.ToString()+System.DateTime.Now.Minute.ToString()
 										+System.DateTime.Now.Second.ToString()
 										+"_"+ds.Tables[0].Rows[j2]["FieldOdr"].ToString()+"_"+m.ToString();
-									if(Page.Request.Files.Get("SubTbl"+tmpInt.ToString()+count2.ToString()+"_"+m.ToString()+"_input"+tmpInt.ToString()+ds.Tables[0].Rows[j2]["FieldOdr"].ToString()) != null)
+									if(Page.Request.Files.Get("SubTbl"+tmpInt.ToString()+count2.ToString()+"_"+m.ToString()+"_input"+tmpInt.ToString()+ds.Tables[0].Rows[j2]["FieldOdr"].ToString()) != null && Page.Request.Files.Get("SubTbl"+tmpInt.ToString()+count2.ToString()+"_"+m.ToString()+"_input"+tmpInt.ToString()+ds.Tables[0].Rows[j2]["FieldOdr"].ToString()).FileName.Trim()!="")
 									{
 										TmpFileName+=GetFilenameEx(Page.Request.Files.Get("SubTbl"+tmpInt.ToString()+count2.ToString()+"_"+m.ToString()+"_input"+tmpInt.ToString()+ds.Tables[0].Rows[j2]["FieldOdr"].ToString()).FileName);
 										arrNames.Add("SubTbl"+tmpInt.ToString()+count2.ToString()+"_"+m.ToString()+"_input"+tmpInt.ToString()+ds.Tables[0].Rows[j2]["FieldOdr"].ToString());
@@ -540,9 +544,14 @@ namespace SYVIZA.WorkFlow.UI
 										sqlVal=sqlVal+"'"+SqlText(TmpFileName)+"',";
 										sqlVal=sqlVal+"'"+SqlText(GetFilename(Page.Request.Files.Get("SubTbl"+tmpInt.ToString()+count2.ToString()+"_"+m.ToString()+"_input"+tmpInt.ToString()+ds.Tables[0].Rows[j2]["FieldOdr"].ToString()).FileName))+"',";		
 									}
+									else if(m<oldRows.Rows.Count)
+									{
+										strMain+=ds.Tables[0].Rows[j2]["fieldname"]+","+ds.Tables[0].Rows[j2]["fieldname"]+"_filename,";
+										sqlVal+="'"+SqlText(oldRows.Rows[m][ds.Tables[0].Rows[j2]["fieldname"].ToString()].ToString())+"','"+SqlText(oldRows.Rows[m][ds.Tables[0].Rows[j2]["fieldname"]+"_filename"].ToString())+"',";
+									}
 									break;
 								case "6":
-									if(Page.Request.Files.Get("SubTbl"+tmpInt.ToString()+count2.ToString()+"_"+m.ToString()+"_input"+tmpInt.ToString()+ds.Tables[0].Rows[j2]["FieldOdr"].ToString())!= null )//有文件上传时
+									if(Page.Request.Files.Get("SubTbl"+tmpInt.ToString()+count2.ToString()+"_"+m.ToString()+"_input"+tmpInt.ToString()+ds.Tables[0].Rows[j2]["FieldOdr"].ToString())!= null && Page.Request.Files.Get("SubTbl"+tmpInt.ToString()+count2.ToString()+"_"+m.ToString()+"_input"+tmpInt.ToString()+ds.Tables[0].Rows[j2]["FieldOdr"].ToString()).FileName.Trim()!="")//有文件上传时
 									{
 										strMain+= ds.Tables[0].Rows[j2]["fieldname"]+",";
 										strMain+=ds.Tables[0].Rows[j2]["fieldname"]+"_filename,";
@@ -558,6 +567,13 @@ namespace SYVIZA.WorkFlow.UI
 
 										sqlVal+="'"+SqlText(GetFilename(Page.Request.Files.Get("SubTbl"+tmpInt.ToString()+count2.ToString()+"_"+m.ToString()+"_input"+tmpInt.ToString()+ds.Tables[0].Rows[j2]["FieldOdr"].ToString()).FileName))+"',";
 
+										count1=count1+1;
+									}
+									else if(m<oldRows.Rows.Count)
+									{
+										strMain+=ds.Tables[0].Rows[j2]["fieldname"]+","+ds.Tables[0].Rows[j2]["fieldname"]+"_filename,";
+										sqlVal+="@pat"+count1.ToString()+",'"+SqlText(oldRows.Rows[m][ds.Tables[0].Rows[j2]["fieldname"]+"_filename"].ToString())+"',";
+										paraMain[count1]=new SqlParameter("@pat"+count1.ToString(),oldRows.Rows[m][ds.Tables[0].Rows[j2]["fieldname"].ToString()]);
 										count1=count1+1;
 									}
 									break;
@@ -599,6 +615,7 @@ namespace SYVIZA.WorkFlow.UI
             }
             catch(Exception e)
             {
+				if(myReader!=null) myReader.Close();
 				strSql="保存过程出现错误:"+e.ToString();
 				throw  new ArgumentException(strSql);
             }

@@ -165,7 +165,9 @@ namespace SYVIZA.WorkFlow.Engine
                 for (int i = 0; i < tables.Tables[k].Columns.Count; i++)
                 {
                     string reference = tables.Tables[k].TableName + "." + tables.Tables[k].Columns[i].ColumnName;
-                    if (conditionText.IndexOf(reference) == -1)
+                    //只替换完整的“表名.列名”，不替换更长名称中的一段
+                    string pattern = @"(?<![\w.])" + System.Text.RegularExpressions.Regex.Escape(reference) + @"(?!\w)";
+                    if (!System.Text.RegularExpressions.Regex.IsMatch(conditionText, pattern))
                         continue;
                     string paramName = "@wfp" + n.ToString() + "x";
                     n++;
@@ -175,7 +177,7 @@ namespace SYVIZA.WorkFlow.Engine
                         value = tables.Tables[k].Rows[0][i];
                     else
                         value = tables.Tables[k].Rows[0][i].ToString();
-                    conditionText = conditionText.Replace(reference, paramName);
+                    conditionText = System.Text.RegularExpressions.Regex.Replace(conditionText, pattern, paramName);
                     command.Parameters.AddWithValue(paramName, value);
                 }
             }
@@ -569,7 +571,9 @@ namespace SYVIZA.WorkFlow.Engine
                 {
 
                     //得到当前会签任务处理情况
-                    string PerCount = act.GetExtendedAttributes().GetExtendedAttributeByName("DefineType").GetNodeByName("PerCount").GetAttribute("Value");
+                    string PerCount = "";
+                    if (act.GetExtendedAttributes().GetExtendedAttributeByName("DefineType").GetNodeByName("PerCount") != null)
+                        PerCount = act.GetExtendedAttributes().GetExtendedAttributeByName("DefineType").GetNodeByName("PerCount").GetAttribute("Value");
                     string PersonCount = act.GetExtendedAttributes().GetExtendedAttributeByName("DefineType").GetNodeByName("PersonCount").GetAttribute("Value");
                     DataUserTask dus = Utility.GetUserTask(instance.InstanceID, task.ActivityID, trans);
                     DataTaskDealInfo dtdi = Utility.GetTaskDealInfo(instance.InstanceID, task.ActivityID);
@@ -992,6 +996,12 @@ namespace SYVIZA.WorkFlow.Engine
                         }
 
                 }
+                //没有成立的异常转移时不建异常任务，也不删除用户任务
+                if (!hasFind)
+                {
+                    trans.Rollback();
+                    return false;
+                }
                 Utility.RemoveUserTask(task.TaskID, trans);
                 trans.Commit();
 
@@ -1144,6 +1154,8 @@ namespace SYVIZA.WorkFlow.Engine
             //如果没有开始活动节点，则报错
             if (dr == null)
             {
+                trans.Rollback();
+                connection.Close();
                 ApplicationAssert.CheckCondition(true, "流程定义中没有定义开始节点", ApplicationAssert.LineNumber);
                 return null;
             }
@@ -1308,7 +1320,7 @@ namespace SYVIZA.WorkFlow.Engine
             }
             catch
             {
-                return null;
+                throw;
             }
 
         }

@@ -209,6 +209,7 @@ namespace SYVIZA.WorkFlow.UI
 					Tbody=Tbody.Replace("[#TBLID#]","id='SubTbl"+odrid+i+"'");
 					tempodrstr=striteventsub.Replace("[#BODYID#]","id='SubAddBody"+odrid+i+"'");
 					tempstr=striteventsub.Replace("[#BODYID#]","id='SubTbl"+odrid+i+"_0'");
+					tempdiystr="";
 
 					strsql="select * from T_E_APP_fieldinfo where Tablename='"+dtSubTbl.Rows[i][0]+"' order by fieldodr";
 					dtsubField=GetDataTable(strsql);
@@ -573,7 +574,11 @@ namespace SYVIZA.WorkFlow.UI
 					//生成子表信息
 					oHtml=GetSubTbl(oHtml,tbl,n,out errsub,out subscriptstr,out subjstr,out subvstr)+" \r\n";
 
-				if(errsub!="") dt.Dispose();
+				if(errsub!="")
+				{
+					dt.Dispose();
+					return errsub;
+				}
 				eventStr+=subjstr;
 				vbstrall+=subvstr;
 				scriptstr+=subscriptstr;
@@ -716,7 +721,7 @@ namespace SYVIZA.WorkFlow.UI
 						
 								if(dataj==0)
 								{
-									tempodrstr=tempodrstr.Replace("{"+dtsubField.Rows[j]["fieldname"]+"}",tempvstr);
+									tempodrstr=tempodrstr.Replace("{"+dtsubField.Rows[j]["fieldname"]+"}",GetDataHtml(odrid,dtsubField.Rows[j],"SubTbl"+odrid.ToString()+i.ToString()+"_srkjdslABHSAS_",null,dr_event,out errsub));
 									startVal=GetCType(tempvstr);
 									for(int subi=0;subi<100;subi++)
 									{
@@ -1357,6 +1362,7 @@ namespace SYVIZA.WorkFlow.UI
 								{
 									outPutStr=outPutStr+"if not document.all.item(\""+controlname+"\") is nothing then \r\n";
 									outPutStr=outPutStr+"\tdocument.All.Item(\""+controlname+"\").innerHtml=\"<option value=\"\"></option>\"  \r\n";
+									outPutStr=outPutStr+"\tSet objOptions = document.All.Item(\""+controlname+"\").Options  \r\n";
 									outPutStr=outPutStr+"\tFor Each obj In objOptions  \r\n";
 									outPutStr=outPutStr+"\t\tIf Trim(obj.value) <> \"\" Then  \r\n";
 									outPutStr=outPutStr+"\t\t\tobjOptions.Remove obj.Index  \r\n";
@@ -1402,7 +1408,7 @@ namespace SYVIZA.WorkFlow.UI
 								{
 									outPutStr=outPutStr+"if not document.all.item(\""+controlname+"\") is nothing then \r\n";
 									outPutStr=outPutStr+"\tFor i=0 to document.all.item(\""+controlname+"\").length-1  \r\n";										
-									outPutStr=outPutStr+"\t\tIf Trim(document.all.item(\""+controlname+"\").value) <> \""+colh+"\" Then  \r\n";
+									outPutStr=outPutStr+"\t\tIf Trim(document.all.item(\""+controlname+"\")(i).value) <> \""+colh+"\" Then  \r\n";
 									outPutStr=outPutStr+"\t\t\tdocument.all.item(\""+controlname+"\")(i).disabled=\"disabled\" \r\n";
 									outPutStr=outPutStr+"\t\tElse  \r\n";
 									outPutStr=outPutStr+"\t\t\tdocument.all.item(\""+controlname+"\")(i).checked=true  \r\n";
@@ -1659,10 +1665,10 @@ namespace SYVIZA.WorkFlow.UI
 					strhtml="select isnull(max("+dr["fieldname"].ToString().Trim()+"),0) from "+dr["tablename"].ToString();
 					dt=GetDataTable(strhtml);
 					if(dt.Rows.Count!=0)
-						if(Convert.ToInt16(dt.Rows[0][0].ToString())==0)
+						if(Convert.ToInt64(dt.Rows[0][0].ToString())==0)
 							autostrv=indiss[2].ToString();	
 						else
-							autostrv=System.Convert.ToString(System.Convert.ToInt16(dt.Rows[0][0].ToString())+1);		
+							autostrv=System.Convert.ToString(System.Convert.ToInt64(dt.Rows[0][0].ToString())+1);		
 
 					if(fieldType==2)
 						dataFw=10;
@@ -3032,7 +3038,7 @@ namespace SYVIZA.WorkFlow.UI
 				{
 					outputStr=outputStr+"<td align=right><input type=radio";
 					
-					if(defaultstr==dt.Rows[k][1].ToString()) outputStr=outputStr+" checked ";
+					if(defaultstr==dt.Rows[k][0].ToString()) outputStr=outputStr+" checked ";
 				}
 				else
 					outputStr=outputStr+"<td align=right><input type=checkbox";
@@ -3040,7 +3046,7 @@ namespace SYVIZA.WorkFlow.UI
 				if(defaultstr!="")
 				{
 					for(j=0;j<tempdvalue.Length;j++)
-					if(tempdvalue[j].ToString()==dt.Rows[k][1].ToString().ToString())
+					if(tempdvalue[j].ToString()==dt.Rows[k][0].ToString().ToString())
 					{
 						outputStr=outputStr+" checked ";
 						break;

@@ -36,7 +36,7 @@ namespace SYVIZA.WorkFlow.XPDLDefine
 		{
 			get
 			{
-				return "<BlockActivity Id=\""+BlockID+"\" />";
+				return "<BlockActivity BlockId=\""+BlockID+"\" />";
 			}
 
 		}

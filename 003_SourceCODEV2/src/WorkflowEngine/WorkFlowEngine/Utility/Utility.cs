@@ -942,7 +942,7 @@ namespace SYVIZA.WorkFlow.Engine
 					{
 						if(tblName[i]==ds.Tables[j].TableName)
 						{
-							instanceTblID[i]=ds.Tables[j].Rows[0]["autoid"].ToString();
+							instanceTblID[i]=ds.Tables[j].Rows.Count>0?ds.Tables[j].Rows[0]["autoid"].ToString():"";
 							break;
 						}
 						else
