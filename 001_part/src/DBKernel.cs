@@ -420,7 +420,7 @@ namespace SYVIZA.DB
 					da.DeleteCommand = (SqlCommand)deleteCommand;
 					da.UpdateCommand = (SqlCommand)updateCommand;
 					da.Update(dataSet, tableName);
-					dataSet.AcceptChanges();
+					dataSet.Tables[tableName].AcceptChanges();
 				}
 			}
 

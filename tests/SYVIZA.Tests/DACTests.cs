@@ -71,7 +71,8 @@ namespace SYVIZA.Tests
 		{
 			DAC.ExecuteNonQuery(cs, CommandType.Text, "insert T_E_Sys_Role (RoleID,RoleName) values ('r1','a') insert T_E_Sys_Role (RoleID,RoleName) values ('r2','b')");
 			DataSet ds = new DataSet();
-			DAC.FillDataSet(cs, CommandType.Text, "select RoleID,RoleName from T_E_Sys_Role", ds, new string[] { "T_E_Sys_Role" });
+			DAC.FillDataSet(cs, CommandType.Text, "select RoleID,RoleName from T_E_Sys_Role select EmployeeID,EmployeeName from T_E_Sys_Employee", ds, new string[] { "T_E_Sys_Role", "T_E_Sys_Employee" });
+			ds.Tables[1].Rows.Add(new object[] { "e9", "王九" });
 			ds.Tables[0].Rows[0]["RoleName"] = "changed";
 			ds.Tables[0].Rows[1].Delete();
 			ds.Tables[0].Rows.Add(new object[] { "r3", "new" });
@@ -82,6 +83,9 @@ namespace SYVIZA.Tests
 			IDbCommand update = DAC.CreateCommand(adapter, BuilderCommandType.updateCommand);
 			IDbCommand delete = DAC.CreateCommand(adapter, BuilderCommandType.deleteCommand);
 			DAC.UpdateDataset(insert, delete, update, ds, "T_E_Sys_Role");
+			adapter = DAC.CreateAdapter("select EmployeeID,EmployeeName from T_E_Sys_Employee where 1=2", conn);
+			DAC.UpdateDataset(DAC.CreateCommand(adapter, BuilderCommandType.insertCommand), DAC.CreateCommand(adapter, BuilderCommandType.deleteCommand), DAC.CreateCommand(adapter, BuilderCommandType.updateCommand), ds, "T_E_Sys_Employee");
+			Assert.Equal("王九", DAC.ExecuteScalar(cs, CommandType.Text, "select EmployeeName from T_E_Sys_Employee where EmployeeID='e9'"));
 
 			DataTable t = DAC.ExecuteDataset(cs, CommandType.Text, "select RoleID,RoleName from T_E_Sys_Role order by RoleID").Tables[0];
 			Assert.Equal(2, t.Rows.Count);
