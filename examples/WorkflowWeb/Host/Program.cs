@@ -23,6 +23,7 @@ namespace WorkflowWeb
 			while (true)
 			{
 				HttpListenerContext context = listener.GetContext();
+				context.Response.StatusCode = 500;
 				try
 				{
 					HttpListenerRequest request = context.Request;
@@ -32,7 +33,10 @@ namespace WorkflowWeb
 					Response response = host.Process(request.HttpMethod, request.Url.AbsolutePath, request.Url.Query.TrimStart('?'), headers, body.ToArray());
 					context.Response.StatusCode = response.Status;
 					foreach (KeyValuePair<string, string> header in response.Headers)
-						context.Response.AddHeader(header.Key, header.Value);
+						if (string.Equals(header.Key, "Content-Length", StringComparison.OrdinalIgnoreCase))
+							context.Response.ContentLength64 = long.Parse(header.Value);//HttpListener 只能由属性设置长度
+						else
+							context.Response.AddHeader(header.Key, header.Value);
 					context.Response.OutputStream.Write(response.Body, 0, response.Body.Length);
 				}
 				catch (Exception ex)
@@ -60,6 +64,7 @@ namespace WorkflowWeb
 			ListenerWorkerRequest request = new ListenerWorkerRequest(verb, path, query, headers, body);
 			HttpRuntime.ProcessRequest(request);
 			request.Done.WaitOne();
+			request.Done.Close();
 			request.Response.Body = request.Output.ToArray();
 			return request.Response;
 		}
