@@ -26,11 +26,11 @@ namespace SYVIZA.Tests
 				+ "insert T_E_Sys_Department (DeptID,DeptName,DT_WBS,DT_PWBS) values ('d1','财务部','01','0') "
 				+ "insert Username (username,EmployeeID,Orgid) values ('e3','e3','d1') insert Username (username,EmployeeID,Orgid) values ('e4','e4','d2') "
 				+ "insert T_E_Sys_Role (RoleID,RoleName) values ('r1','经理') insert T_E_Sys_Role_Employee (RoleID,EmployeeID,RoleEmployeeType) values ('r1','e2',0) "
-				+ "create table T_App_Leave (autoid int identity(1,1) primary key, username varchar(50), orgcode varchar(50), Days int, Reason nvarchar(100), LeaveDate datetime, Kind varchar(20), Attach nvarchar(200), Attach_filename nvarchar(200), WorkFlowEnd int default 0) "
+				+ "create table T_App_Leave (autoid int identity(1,1) primary key, username varchar(50), orgcode varchar(50), Days int, Reason nvarchar(100), LeaveDate datetime, Kind varchar(20), Attach nvarchar(200), Attach_filename nvarchar(200), Boss varchar(50), WorkFlowEnd int default 0) "
 				+ "create table T_App_LeaveItem (autoid int identity(1,1) primary key, username varchar(50), orgcode varchar(50), mainid int, maintbl varchar(50), Item nvarchar(50), Hours int, Proof image, Proof_filename nvarchar(200))");
 			//请假单的表单元数据：天数、原因（不许重复）、日期、类别（字典）、附件，子表请假明细
 			string template = "<table><tr><td>天数</td><td>{T_App_Leave.Days}</td></tr><tr><td>原因</td><td>{T_App_Leave.Reason}</td></tr><tr><td>日期</td><td>{T_App_Leave.LeaveDate}</td></tr>"
-				+ "<tr><td>类别</td><td>{T_App_Leave.Kind}</td></tr><tr><td>附件</td><td>{T_App_Leave.Attach}</td></tr></table>"
+				+ "<tr><td>类别</td><td>{T_App_Leave.Kind}</td></tr><tr><td>附件</td><td>{T_App_Leave.Attach}</td></tr><tr><td>上级</td><td>{T_App_Leave.Boss}</td></tr></table>"
 				+ "[#T_App_LeaveItem#]<table [#TBLID#]><tr><td>[#ADDBTN#]</td></tr>[#BODY#]<tr [#BODYID#]><td>{Item}</td><td>{Hours}</td><td>{Proof}</td><td>[#DELBTN#]</td></tr>[/#BODY#]</table>[/#T_App_LeaveItem#]";
 			IDataParameter p = DAC.CreateParameter();
 			p.ParameterName = "@html";
@@ -42,6 +42,7 @@ namespace SYVIZA.Tests
 				+ Field("f1", "T_App_Leave", "Days", "天数", 1, 2, "", "", 0) + Field("f2", "T_App_Leave", "Reason", "原因", 2, 1, "", "", 1)
 				+ Field("f3", "T_App_Leave", "LeaveDate", "日期", 3, 4, "", "", 0) + Field("f4", "T_App_Leave", "Kind", "类别", 4, 1, "0102", "kind|DictValue|DictText", 0)
 				+ Field("f5", "T_App_Leave", "Attach", "附件", 5, 5, "04", "", 0)
+				+ Field("f9", "T_App_Leave", "Boss", "上级", 6, 1, "0104", "select EmployeeID,EmployeeName from T_E_Sys_Employee where EmployeeName=''{name}''", 0)
 				+ Field("f6", "T_App_LeaveItem", "Item", "项目", 1, 1, "", "", 0) + Field("f7", "T_App_LeaveItem", "Hours", "小时", 2, 2, "", "", 0)
 				+ Field("f8", "T_App_LeaveItem", "Proof", "凭证", 3, 6, "04", "", 0));
 			return cs;

@@ -56,6 +56,8 @@ namespace SYVIZA.Tests
 			Assert.Contains("name=pro02 id=pro02 value=\"1|Reason|原因|50|2|0|1|0|0|0\"", html);
 			Assert.Contains("name=SubTbl00Datanum value=1", html);
 			Assert.Equal("ERROR:该应用表没有完成定义过程，字段信息不全，请重新定义", Get("do=new&table=T_None"));
+			Assert.Contains("<option value='e1'>张一</option>", Get("do=new&table=T_App_Leave&DropValueSqlPara=" + System.Uri.EscapeDataString("{name}=张一")));
+			Assert.StartsWith("<table>", Get("do=new&table=T_App_Leave&DropValueSqlPara=" + System.Uri.EscapeDataString("{name}=O'Neil")));
 		}
 
 		// U3 与 U2：保存新表单（主表、子表、附件、实例链接），编辑表单的权限，修改后保存，不许重复的字段
