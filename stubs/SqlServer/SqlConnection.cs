@@ -3,7 +3,8 @@
 // 连接字符串保持 SQL Server 的形式：server (Data Source) 是数据库文件所在的文件夹，database (Initial Catalog)
 // 是其中的文件 <database>.db；user 与 password 接受但不使用。
 // SQLite 同时只允许一个连接写入，而 SQL Server 允许另一个连接在其他表上写入：所以同一线程中打开的、指向同一数据库的
-// 连接共用一个 SQLite 连接，另一个连接的语句在已打开的事务中执行，嵌套的事务由 SQLite 连接按层次计数。
+// 连接共用一个 SQLite 连接，另一个连接的语句在已打开的事务中执行。在已打开的事务中开始的事务是一个 SQLite
+// SAVEPOINT：回滚只撤销它自己的工作，外层事务仍然打开；提交把它的工作留在外层事务中。
 using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
@@ -19,11 +20,13 @@ namespace System.Data.SqlClient
 		private string sqliteConnectionString = "";
 		private bool open;
 		internal SqliteConnection Inner;
+		private Shared current;
 
 		private sealed class Shared
 		{
 			public SqliteConnection Connection;
 			public int Users;
+			public SqliteTransaction Transaction;
 		}
 
 		[ThreadStatic]
@@ -89,6 +92,7 @@ namespace System.Data.SqlClient
 				shared[sqliteConnectionString] = s;
 			}
 			s.Users++;
+			current = s;
 			Inner = s.Connection;
 			open = true;
 		}
@@ -108,7 +112,10 @@ namespace System.Data.SqlClient
 
 		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
 		{
-			return new SqlTransaction(this, Inner.BeginTransaction(IsolationLevel.ReadCommitted));
+			if (current.Transaction != null && current.Transaction.Connection != null)
+				return new SqlTransaction(this, current.Transaction, true);
+			current.Transaction = Inner.BeginTransaction(IsolationLevel.ReadCommitted);
+			return new SqlTransaction(this, current.Transaction, false);
 		}
 
 		protected override DbCommand CreateDbCommand()
@@ -130,11 +137,21 @@ namespace System.Data.SqlClient
 	{
 		private SqlConnection connection;
 		internal readonly SqliteTransaction Inner;
+		private readonly bool savepoint;
 
-		internal SqlTransaction(SqlConnection connection, SqliteTransaction inner)
+		internal SqlTransaction(SqlConnection connection, SqliteTransaction inner, bool savepoint)
 		{
 			this.connection = connection;
 			Inner = inner;
+			this.savepoint = savepoint;
+			if (savepoint)
+				Execute("SAVEPOINT nested");
+		}
+
+		private void Execute(string sql)
+		{
+			using (SqliteCommand command = new SqliteCommand(sql, Inner.Connection, Inner))
+				command.ExecuteNonQuery();
 		}
 
 		//和 SqlClient 一样,提交或回滚后事务不再有连接
@@ -144,13 +161,19 @@ namespace System.Data.SqlClient
 
 		public override void Commit()
 		{
-			Inner.Commit();
+			if (savepoint)
+				Execute("RELEASE nested");
+			else
+				Inner.Commit();
 			connection = null;
 		}
 
 		public override void Rollback()
 		{
-			Inner.Rollback();
+			if (savepoint)
+				Execute("ROLLBACK TO nested; RELEASE nested");
+			else
+				Inner.Rollback();
 			connection = null;
 		}
 	}

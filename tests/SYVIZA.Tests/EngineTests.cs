@@ -31,7 +31,7 @@ namespace SYVIZA.Tests
 		public void SequentialFlowRunsToEnd()
 		{
 			Reset();
-			string wf = Define(Activity("1", "Start", "2|e1", "XOR", "") + Activity("2", "Normal", "4|r1", "XOR", "XOR") + Activity("3", "Normal", "3|d1", "XOR", "XOR") + Activity("4", "End", "1|1", "", "XOR"),
+			string wf = Define(Activity("1", "Start", "2|e1", "XOR", "") + Activity("2", "Normal", "4|r1", "XOR", "XOR") + Activity("3", "Normal", "3|d1", "XOR", "XOR") + Activity("4", "End", "1|1", "", "XOR", automatic: true),
 				Transition("t1", "1", "2") + Transition("t2", "2", "3") + Transition("t3", "3", "4"));
 			Task start = Start(wf, "e1", 2);
 			string id = start.InstanceID;
@@ -47,10 +47,20 @@ namespace SYVIZA.Tests
 			Assert.Equal("e3", UserTasks(id));
 			Assert.Equal(MonitorEngine.ActivityState.Ondeal, me.CheckActivityState(id, "3"));
 
-			next = ((Task)next[0]).OnEndTask();
+			Task last = (Task)next[0];
+			last.OnEndTask();
 			Assert.Equal("", UserTasks(id));
 			Assert.NotEqual(System.DBNull.Value, Scalar("select EndTime from T_E_WF_Instance where InstanceID='" + id + "'"));
 			Assert.Equal("1", Scalar("select WorkFlowEnd from T_App_Leave").ToString());
+
+			//已完成的任务在调用者的事务中再次完成（如 Task.aspx）：引擎的拒绝传给调用者，调用者的回滚仍然可行
+			System.Data.IDbConnection conn = SYVIZA.DB.DAC.CreateConnection(SYVIZA.SystemFramework.ApplicationConfiguration.ConnectionString);
+			conn.Open();
+			System.Data.IDbTransaction trans = conn.BeginTransaction();
+			System.ApplicationException ex = Assert.Throws<System.ApplicationException>(() => last.OnEndTask(trans));
+			Assert.Contains("当前节点没有处于待处理节点中", ex.Message);
+			trans.Rollback();
+			conn.Close();
 		}
 
 		// E3：XOR 分支按实例的表单数据取第一个成立的条件，都不成立时走 OTHERWISE；XOR 合并
