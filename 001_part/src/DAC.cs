@@ -356,8 +356,7 @@ params IDataParameter[] CmdParam)
 		
 		public static IDataParameter[] CreateParameterArray(int arrayDimension)
 		{
-			IDataParameter[] paramArray = DBAccessParent.CreateParameterArray(arrayDimension);
-			return paramArray;
+			return DBAccessParent.CreateParameterArray(arrayDimension);
 		} 
 		#endregion
 
