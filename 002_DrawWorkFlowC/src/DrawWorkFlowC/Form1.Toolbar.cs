@@ -225,9 +225,8 @@ namespace DrawWorkFlowC
 						int join_tranID=0;							
 						xmlT=xmlDoc.CreateElement("TransitionRestrictions");
 						xmlT1=xmlDoc.CreateElement("TransitionRestriction");	
-						int ingotag=0;
-						int ingocalc=0; 
-						int informtag=0;
+						int agreeOrOtherwise=0;
+						int rejectOrException=0; 
 						if(fsTemp.intStatusTypeId!=1)
 						{
 							xmlT2=xmlDoc.CreateElement("Split");
@@ -247,15 +246,15 @@ namespace DrawWorkFlowC
 										xmlT4.Attributes.Append(xmlAttr);
 										xmlT3.AppendChild(xmlT4);
 										if(((LineStatus)fsTemp.Lines[j]).CondType=="AGREE")
-											ingotag++;
+											agreeOrOtherwise++;
 										else if(((LineStatus)fsTemp.Lines[j]).CondType=="REJECT")
-											ingocalc++;																	
-										if(ingotag>1)
+											rejectOrException++;																	
+										if(agreeOrOtherwise>1)
 										{
 											MessageBox.Show("节点"+fsTemp.ActivityName+"后面条件类型为\"同意\"的线最多只能有一条!","错误",MessageBoxButtons.OK,MessageBoxIcon.Error);
 											return ;
 										}
-										if(ingocalc>1)
+										if(rejectOrException>1)
 										{
 											MessageBox.Show("节点"+fsTemp.ActivityName+"条件类型为\"不同意\"的线最多只能有一条!","错误",MessageBoxButtons.OK,MessageBoxIcon.Error);
 											return ;
@@ -301,15 +300,15 @@ namespace DrawWorkFlowC
 												xmlT3.AppendChild(xmlT4);
 
 												if(((LineStatus)fsJoinTemp.Lines[j]).CondType=="OTHERWISE")
-													ingotag++;
+													agreeOrOtherwise++;
 												else if(((LineStatus)fsJoinTemp.Lines[j]).CondType=="DEFAULTEXECEPTION")
-													ingocalc++;																			
-												if(ingotag>1)
+													rejectOrException++;																			
+												if(agreeOrOtherwise>1)
 												{
 													MessageBox.Show("节点"+fsTemp.ActivityName+"后面条件类型为OTHERWISE的线最多只能有一条!","错误",MessageBoxButtons.OK,MessageBoxIcon.Error);
 													return ;
 												}
-												if(ingocalc>1)
+												if(rejectOrException>1)
 												{
 													MessageBox.Show("节点"+fsTemp.ActivityName+"条件类型为DEFAULTEXECEPTION的线最多只能有一条!","错误",MessageBoxButtons.OK,MessageBoxIcon.Error);
 													return ;

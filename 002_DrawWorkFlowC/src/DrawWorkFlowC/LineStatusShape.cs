@@ -170,8 +170,8 @@ namespace DrawWorkFlowC
 		/// <returns></returns>
 		public bool contains(int x,int y)
 		{
-			int zab ;
-			int cba ;
+			int px ;
+			int py ;
 			switch (LineType)
 			{
 				case 99:
@@ -179,11 +179,11 @@ namespace DrawWorkFlowC
 					int XPlus = this.x1>this.x2?this.x1:this.x2;
 					int YMinus = this.y1>this.y2?this.y2:this.y1;
 					int YPlus = this.y1>this.y2?this.y1:this.y2;
-					for(zab=XMinus;zab<=XPlus;zab++)
+					for(px=XMinus;px<=XPlus;px++)
 					{
-						for(cba=YMinus;cba<=YPlus;cba++)
+						for(py=YMinus;py<=YPlus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -195,11 +195,11 @@ namespace DrawWorkFlowC
 					XPlus = this.x1>this.x2?this.x1:this.x2;
 					YMinus = this.y1>this.y2?this.y2:this.y1;
 					YPlus = this.y1>this.y2?this.y1:this.y2;
-					for(zab=XMinus;zab<=XPlus;zab++)
+					for(px=XMinus;px<=XPlus;px++)
 					{
-						for(cba=YMinus;cba<=YPlus;cba++)
+						for(py=YMinus;py<=YPlus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -209,11 +209,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x2>this.x3?this.x2:this.x3;
 					YPlus = this.y2>this.y3?this.y3:this.y2;
 					YMinus = this.y2>this.y3?this.y2:this.y3;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -228,11 +228,11 @@ namespace DrawWorkFlowC
 					XPlus = this.x1>this.x2?this.x1:this.x2;
 					YMinus = this.y1>this.y2?this.y2:this.y1;
 					YPlus = this.y1>this.y2?this.y1:this.y2;
-					for(zab=XMinus;zab<=XPlus;zab++)
+					for(px=XMinus;px<=XPlus;px++)
 					{
-						for(cba=YMinus;cba<=YPlus;cba++)
+						for(py=YMinus;py<=YPlus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -242,11 +242,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x2>this.x3?this.x2:this.x3;
 					YPlus = this.y2>this.y3?this.y3:this.y2;
 					YMinus = this.y2>this.y3?this.y2:this.y3;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -256,11 +256,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x3>this.x4?this.x3:this.x4;
 					YPlus = this.y3>this.y4?this.y4:this.y3;
 					YMinus = this.y3>this.y4?this.y3:this.y4;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -279,11 +279,11 @@ namespace DrawWorkFlowC
 					XPlus = this.x1>this.x2?this.x1:this.x2;
 					YMinus = this.y1>this.y2?this.y2:this.y1;
 					YPlus = this.y1>this.y2?this.y1:this.y2;
-					for(zab=XMinus;zab<=XPlus;zab++)
+					for(px=XMinus;px<=XPlus;px++)
 					{
-						for(cba=YMinus;cba<=YPlus;cba++)
+						for(py=YMinus;py<=YPlus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -293,11 +293,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x2>this.x3?this.x2:this.x3;
 					YPlus = this.y2>this.y3?this.y3:this.y2;
 					YMinus = this.y2>this.y3?this.y2:this.y3;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -307,11 +307,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x3>this.x4?this.x3:this.x4;
 					YPlus = this.y3>this.y4?this.y4:this.y3;
 					YMinus = this.y3>this.y4?this.y3:this.y4;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -321,11 +321,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x4>this.x5?this.x4:this.x5;
 					YPlus = this.y4>this.y5?this.y5:this.y4;
 					YMinus = this.y4>this.y5?this.y4:this.y5;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -340,11 +340,11 @@ namespace DrawWorkFlowC
 					XPlus = this.x1>this.x2?this.x1:this.x2;
 					YMinus = this.y1>this.y2?this.y2:this.y1;
 					YPlus = this.y1>this.y2?this.y1:this.y2;
-					for(zab=XMinus;zab<=XPlus;zab++)
+					for(px=XMinus;px<=XPlus;px++)
 					{
-						for(cba=YMinus;cba<=YPlus;cba++)
+						for(py=YMinus;py<=YPlus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -354,11 +354,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x2>this.x3?this.x2:this.x3;
 					YPlus = this.y2>this.y3?this.y3:this.y2;
 					YMinus = this.y2>this.y3?this.y2:this.y3;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -368,11 +368,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x3>this.x4?this.x3:this.x4;
 					YPlus = this.y3>this.y4?this.y4:this.y3;
 					YMinus = this.y3>this.y4?this.y3:this.y4;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -382,11 +382,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x4>this.x5?this.x4:this.x5;
 					YPlus = this.y4>this.y5?this.y5:this.y4;
 					YMinus = this.y4>this.y5?this.y4:this.y5;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -396,11 +396,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x5>this.x6?this.x5:this.x6;
 					YPlus = this.y5>this.y6?this.y6:this.y5;
 					YMinus = this.y5>this.y6?this.y5:this.y6;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(x >= zab-5 && x <= zab+5 && y >= cba-5 && y<=cba+5)
+							if(x >= px-5 && x <= px+5 && y >= py-5 && y<=py+5)
 							{
 								return true;
 							}
@@ -415,8 +415,8 @@ namespace DrawWorkFlowC
 
 		public bool contains(FlowStatus gStatus)
 		{
-			int zab ;
-			int cba ;
+			int px ;
+			int py ;
 			switch (LineType)
 			{
 				case 99:
@@ -424,11 +424,11 @@ namespace DrawWorkFlowC
 					int XPlus = this.x1>this.x2?this.x1:this.x2;
 					int YMinus = this.y1>this.y2?this.y2:this.y1;
 					int YPlus = this.y1>this.y2?this.y1:this.y2;
-					for(zab=XMinus;zab<=XPlus;zab++)
+					for(px=XMinus;px<=XPlus;px++)
 					{
-						for(cba=YMinus;cba<=YPlus;cba++)
+						for(py=YMinus;py<=YPlus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -440,11 +440,11 @@ namespace DrawWorkFlowC
 					XPlus = this.x1>this.x2?this.x1:this.x2;
 					YMinus = this.y1>this.y2?this.y2:this.y1;
 					YPlus = this.y1>this.y2?this.y1:this.y2;
-					for(zab=XMinus;zab<=XPlus;zab++)
+					for(px=XMinus;px<=XPlus;px++)
 					{
-						for(cba=YMinus;cba<=YPlus;cba++)
+						for(py=YMinus;py<=YPlus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -454,11 +454,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x2>this.x3?this.x2:this.x3;
 					YPlus = this.y2>this.y3?this.y3:this.y2;
 					YMinus = this.y2>this.y3?this.y2:this.y3;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -473,11 +473,11 @@ namespace DrawWorkFlowC
 					XPlus = this.x1>this.x2?this.x1:this.x2;
 					YMinus = this.y1>this.y2?this.y2:this.y1;
 					YPlus = this.y1>this.y2?this.y1:this.y2;
-					for(zab=XMinus;zab<=XPlus;zab++)
+					for(px=XMinus;px<=XPlus;px++)
 					{
-						for(cba=YMinus;cba<=YPlus;cba++)
+						for(py=YMinus;py<=YPlus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -487,11 +487,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x2>this.x3?this.x2:this.x3;
 					YPlus = this.y2>this.y3?this.y3:this.y2;
 					YMinus = this.y2>this.y3?this.y2:this.y3;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -501,11 +501,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x3>=this.x4?this.x3:this.x4;
 					YPlus = this.y3>this.y4?this.y4:this.y3;
 					YMinus = this.y3>this.y4?this.y3:this.y4;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -524,11 +524,11 @@ namespace DrawWorkFlowC
 					XPlus = this.x1>this.x2?this.x1:this.x2;
 					YMinus = this.y1>this.y2?this.y2:this.y1;
 					YPlus = this.y1>this.y2?this.y1:this.y2;
-					for(zab=XMinus;zab<=XPlus;zab++)
+					for(px=XMinus;px<=XPlus;px++)
 					{
-						for(cba=YMinus;cba<=YPlus;cba++)
+						for(py=YMinus;py<=YPlus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -538,11 +538,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x2>this.x3?this.x2:this.x3;
 					YPlus = this.y2>this.y3?this.y3:this.y2;
 					YMinus = this.y2>this.y3?this.y2:this.y3;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -552,11 +552,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x3>this.x4?this.x3:this.x4;
 					YPlus = this.y3>this.y4?this.y4:this.y3;
 					YMinus = this.y3>this.y4?this.y3:this.y4;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -566,11 +566,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x4>this.x5?this.x4:this.x5;
 					YPlus = this.y4>this.y5?this.y5:this.y4;
 					YMinus = this.y4>this.y5?this.y4:this.y5;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -585,11 +585,11 @@ namespace DrawWorkFlowC
 					XPlus = this.x1>this.x2?this.x1:this.x2;
 					YMinus = this.y1>this.y2?this.y2:this.y1;
 					YPlus = this.y1>this.y2?this.y1:this.y2;
-					for(zab=XMinus;zab<=XPlus;zab++)
+					for(px=XMinus;px<=XPlus;px++)
 					{
-						for(cba=YMinus;cba<=YPlus;cba++)
+						for(py=YMinus;py<=YPlus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -599,11 +599,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x2>this.x3?this.x2:this.x3;
 					YPlus = this.y2>this.y3?this.y3:this.y2;
 					YMinus = this.y2>this.y3?this.y2:this.y3;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -613,11 +613,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x3>this.x4?this.x3:this.x4;
 					YPlus = this.y3>this.y4?this.y4:this.y3;
 					YMinus = this.y3>this.y4?this.y3:this.y4;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -627,11 +627,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x4>this.x5?this.x4:this.x5;
 					YPlus = this.y4>this.y5?this.y5:this.y4;
 					YMinus = this.y4>this.y5?this.y4:this.y5;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -641,11 +641,11 @@ namespace DrawWorkFlowC
 					XMinus = this.x5>this.x6?this.x5:this.x6;
 					YPlus = this.y5>this.y6?this.y6:this.y5;
 					YMinus = this.y5>this.y6?this.y5:this.y6;
-					for(zab=XPlus;zab<=XMinus;zab++)
+					for(px=XPlus;px<=XMinus;px++)
 					{
-						for(cba=YPlus;cba<=YMinus;cba++)
+						for(py=YPlus;py<=YMinus;py++)
 						{
-							if(zab > gStatus._x && zab < gStatus._x + gStatus._w && cba > gStatus._y && cba < gStatus._y + gStatus._h+15)
+							if(px > gStatus._x && px < gStatus._x + gStatus._w && py > gStatus._y && py < gStatus._y + gStatus._h+15)
 							{
 								return true;
 							}
@@ -666,8 +666,8 @@ namespace DrawWorkFlowC
 		/// <returns></returns>
 		public bool IsResizable(int x,int y)
 		{
-			int zab ;
-			int cba ;
+			int px ;
+			int py ;
 			switch (LineType)
 			{
 				case 4:
@@ -679,9 +679,9 @@ namespace DrawWorkFlowC
 					int XPlus = this.x1>this.x2?this.x1:this.x2;
 					int YMinus = this.y1>this.y2?this.y2:this.y1;
 					int YPlus = this.y1>this.y2?this.y1:this.y2;
-					zab = XMinus+(XPlus-XMinus)/2;
-					cba = YMinus + (YPlus-YMinus)/2;
-					if(x >=zab-5 && x <= zab+5 && y>=cba-5 && y<= cba+5)
+					px = XMinus+(XPlus-XMinus)/2;
+					py = YMinus + (YPlus-YMinus)/2;
+					if(x >=px-5 && x <= px+5 && y>=py-5 && y<= py+5)
 					{
 						WhichX1 = "x1";
 						WhichX2 = "x2";
@@ -692,9 +692,9 @@ namespace DrawWorkFlowC
 					XMinus = this.x2>this.x3?this.x2:this.x3;
 					YPlus = this.y2>this.y3?this.y3:this.y2;
 					YMinus = this.y2>this.y3?this.y2:this.y3;
-					zab = XPlus+(XMinus-XPlus)/2;
-					cba = YPlus + (YMinus-YPlus)/2;
-					if(x >=zab-5 && x <= zab+5 && y>=cba-5 && y<= cba+5)
+					px = XPlus+(XMinus-XPlus)/2;
+					py = YPlus + (YMinus-YPlus)/2;
+					if(x >=px-5 && x <= px+5 && y>=py-5 && y<= py+5)
 					{
 						WhichX1 = "x2";
 						WhichX2 = "x3";
@@ -718,9 +718,9 @@ namespace DrawWorkFlowC
 					XPlus = this.x1>this.x2?this.x1:this.x2;
 					YMinus = this.y1>this.y2?this.y2:this.y1;
 					YPlus = this.y1>this.y2?this.y1:this.y2;
-					zab = XMinus+(XPlus-XMinus)/2;
-					cba = YMinus + (YPlus-YMinus)/2;
-					if(x >=zab-5 && x <= zab+5 && y>=cba-5 && y<= cba+5)
+					px = XMinus+(XPlus-XMinus)/2;
+					py = YMinus + (YPlus-YMinus)/2;
+					if(x >=px-5 && x <= px+5 && y>=py-5 && y<= py+5)
 					{
 						WhichX1 = "x1";
 						WhichX2 = "x2";
@@ -731,9 +731,9 @@ namespace DrawWorkFlowC
 					XMinus = this.x2>this.x3?this.x2:this.x3;
 					YPlus = this.y2>this.y3?this.y3:this.y2;
 					YMinus = this.y2>this.y3?this.y2:this.y3;
-					zab = XPlus+(XMinus-XPlus)/2;
-					cba = YPlus + (YMinus-YPlus)/2;
-					if(x >=zab-5 && x <= zab+5 && y>=cba-5 && y<= cba+5)
+					px = XPlus+(XMinus-XPlus)/2;
+					py = YPlus + (YMinus-YPlus)/2;
+					if(x >=px-5 && x <= px+5 && y>=py-5 && y<= py+5)
 					{
 						WhichX1 = "x2";
 						WhichX2 = "x3";
@@ -744,9 +744,9 @@ namespace DrawWorkFlowC
 					XMinus = this.x3>this.x4?this.x3:this.x4;
 					YPlus = this.y3>this.y4?this.y4:this.y3;
 					YMinus = this.y3>this.y4?this.y3:this.y4;
-					zab = XPlus+(XMinus-XPlus)/2;
-					cba = YPlus + (YMinus-YPlus)/2;
-					if(x >=zab-5 && x <= zab+5 && y>=cba-5 && y<= cba+5)
+					px = XPlus+(XMinus-XPlus)/2;
+					py = YPlus + (YMinus-YPlus)/2;
+					if(x >=px-5 && x <= px+5 && y>=py-5 && y<= py+5)
 					{
 						WhichX1 = "x3";
 						WhichX2 = "x4";
@@ -757,9 +757,9 @@ namespace DrawWorkFlowC
 					XMinus = this.x4>this.x5?this.x4:this.x5;
 					YPlus = this.y4>this.y5?this.y5:this.y4;
 					YMinus = this.y4>this.y5?this.y4:this.y5;
-					zab = XPlus+(XMinus-XPlus)/2;
-					cba = YPlus + (YMinus-YPlus)/2;
-					if(x >=zab-5 && x <= zab+5 && y>=cba-5 && y<= cba+5)
+					px = XPlus+(XMinus-XPlus)/2;
+					py = YPlus + (YMinus-YPlus)/2;
+					if(x >=px-5 && x <= px+5 && y>=py-5 && y<= py+5)
 					{
 						WhichX1 = "x4";
 						WhichX2 = "x5";
