@@ -686,7 +686,7 @@ namespace DrawWorkFlowC
 				XmlDocument xmlDoc = new System.Xml.XmlDocument(); 
 				LoadXmlDoc(xmlDoc ,wfid);
 				XmlElement root = xmlDoc.DocumentElement;
-				XmlNode list = (XmlNode)root.GetElementsByTagName("Applications")[0];
+				XmlNode list = root.GetElementsByTagName("Applications")[0];
 				XmlNode styleNode = list.SelectSingleNode("//Application[@Id="+XPathText(e.Node.Text)+"]");
 				XmlNodeList subList = styleNode.ChildNodes[0].ChildNodes;
 				ds = new DataSet();

@@ -343,7 +343,7 @@ namespace DrawWorkFlowC
 
 			if (showname && gStatus.ActivityName!=null && gStatus.intStatusTypeId != 6 && gStatus.intStatusTypeId != 7)
 				using(System.Drawing.SolidBrush nameBrush=new  System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(1,132,1)))
-				g.DrawString(gStatus.ActivityName,nodefont,nameBrush,(float)gStatus.TopPoint.X-System.Text.Encoding.Default.GetBytes(gStatus.ActivityName).Length*7/2,(float)(gStatus._y+gStatus._h));
+				g.DrawString(gStatus.ActivityName,nodefont,nameBrush,(float)gStatus.TopPoint.X-System.Text.Encoding.Default.GetBytes(gStatus.ActivityName).Length*7/2,gStatus._y+gStatus._h);
 		}
 
 

@@ -674,10 +674,10 @@ namespace DrawWorkFlowC
 		{
 			while (aimNode != null)
 			{
-				if (aimNode.Parent != (TreeNode)oriNode)
+				if (aimNode.Parent != oriNode)
 				{
 					aimNode = aimNode.Parent;
-					IsDragEnable(aimNode, (TreeNode)oriNode);
+					IsDragEnable(aimNode, oriNode);
 				}
 				else
 					return false;
