@@ -95,7 +95,7 @@ namespace SYVIZA.WorkFlow.UI
 			System.Data.DataRow[] dr_arr=null;
 			string fieldid="";
 			string strsqleve="";
-			DataTable dreve=null;
+			DataTable eventTable=null;
 			try
 			{
 				errd="";
@@ -104,14 +104,14 @@ namespace SYVIZA.WorkFlow.UI
 
 				//生成字段HTML
 				strsqleve="select FieldId,EventID,EventLanguage,EventType,EventScript from T_E_APP_FieldEvent where fieldid in (select fieldid from T_E_App_Fieldinfo where tablename='"+tbl.Replace("'","''")+"')";
-				dreve=GetDataTable(strsqleve);
+				eventTable=GetDataTable(strsqleve);
 				for(short i=0;i<dt.Rows.Count;i++)
 				{	
 					fieldid=dt.Rows[i]["fieldid"].ToString();
 					if(tHtml.IndexOf("{"+tbl+"."+dt.Rows[i]["fieldname"].ToString()+"}")!=-1)
 					{
 						fieldw=(short)(fieldw+1);
-						dr_arr=dreve.Select("fieldid='"+fieldid+"'");
+						dr_arr=eventTable.Select("fieldid='"+fieldid+"'");
 						
 						dataHtml=GetDataHtml(n,dt.Rows[i],"",null,dr_arr,out errd);
 						if(errd!="")
@@ -372,14 +372,14 @@ namespace SYVIZA.WorkFlow.UI
 			System.Data.DataRow[] dr_arr=null;
 			string fieldid="";
 			string strsqleve="";
-			DataTable dreve=null;
+			DataTable eventTable=null;
 			
 			try
 			{
 				strsql="select * from T_E_APP_FieldInfo where tablename='"+tbl.Replace("'","''")+"' order by fieldodr";
 				dt=GetDataTable(strsql);
 				strsqleve="select FieldId,EventID,EventLanguage,EventType,EventScript from T_E_APP_FieldEvent where fieldid in (select fieldid from T_E_App_Fieldinfo where tablename='"+tbl.Replace("'","''")+"')";
-				dreve=GetDataTable(strsqleve);
+				eventTable=GetDataTable(strsqleve);
 
 				//生成字段HTML
 				if(editKey!="") 
@@ -509,8 +509,8 @@ namespace SYVIZA.WorkFlow.UI
 							}
 							case "Write":
 							{
-								fieldw=(short)(fieldw+(short)1);
-								dr_arr=dreve.Select("fieldid='"+fieldid+"'");
+								fieldw=(short)(fieldw+1);
+								dr_arr=eventTable.Select("fieldid='"+fieldid+"'");
 								if(editKey!="")
 									dataHtml=GetDataHtml(n,tempDr,"",dt1.Rows[0],dr_arr,out errd);
 								else
@@ -534,8 +534,8 @@ namespace SYVIZA.WorkFlow.UI
 							}
 							case "Hide":
 							{
-								fieldw=(short)(fieldw+(short)1);
-								dr_arr=dreve.Select("fieldid='"+fieldid+"'");
+								fieldw=(short)(fieldw+1);
+								dr_arr=eventTable.Select("fieldid='"+fieldid+"'");
 								if(editKey!="")
 									dataHtml=GetDataHtml(n,tempDr,"",dt1.Rows[0],dr_arr,out errd);
 								else
@@ -1080,19 +1080,19 @@ namespace SYVIZA.WorkFlow.UI
 		{
 			if(TagTables.ParaTags==null)
 			{
-				Hashtable tempho=new Hashtable(22, (float) 0.5);
-				tempho.Add("{username}",0);
-				tempho.Add("{employeename}",1);
-				tempho.Add("{deptname}",2);
-				tempho.Add("{deptcode}",3);
-				tempho.Add("{deptid}",4);
-				tempho.Add("{employeeid}",5);
-				tempho.Add("{yyyy}",6);
-				tempho.Add("{mm}",7);
-				tempho.Add("{dd}",8);
-				tempho.Add("{date}",9);
-				tempho.Add("{now}",10);
-				TagTables.ParaTags=tempho;
+				Hashtable paraTags=new Hashtable(22, (float) 0.5);
+				paraTags.Add("{username}",0);
+				paraTags.Add("{employeename}",1);
+				paraTags.Add("{deptname}",2);
+				paraTags.Add("{deptcode}",3);
+				paraTags.Add("{deptid}",4);
+				paraTags.Add("{employeeid}",5);
+				paraTags.Add("{yyyy}",6);
+				paraTags.Add("{mm}",7);
+				paraTags.Add("{dd}",8);
+				paraTags.Add("{date}",9);
+				paraTags.Add("{now}",10);
+				TagTables.ParaTags=paraTags;
 			}
 
 			string[] tempparastrarr;
@@ -1654,7 +1654,7 @@ namespace SYVIZA.WorkFlow.UI
 						if(autostrh!="") dtab=dtab.Substring(autostrh.Length,dtab.Length-autostrh.Length).Trim();
 						if(autostrend!="") dtab=dtab.Substring(0,dtab.Length-autostrend.Length).Trim();
 						stepi=Convert.ToInt16(dtab);
-						stepi=(short)(stepi+(short)1);
+						stepi=(short)(stepi+1);
 						autostrv=autostrh+ClsCommon.AddZero(Convert.ToInt16(indiss.GetValue(1).ToString()),stepi)+autostrend;
 					}
 								
@@ -2310,7 +2310,7 @@ namespace SYVIZA.WorkFlow.UI
 				case 0:
 				case 1:
 				{
-					option=option+this.GetLoopOptionStr((int)Convert.ToInt16(dr["fieldindispstyletxt"].ToString().Split("|".ToCharArray())[0]),(int)Convert.ToInt16(dr["fieldindispstyletxt"].ToString().Split("|".ToCharArray())[1]),dtype,fielddata);
+					option=option+this.GetLoopOptionStr(Convert.ToInt16(dr["fieldindispstyletxt"].ToString().Split("|".ToCharArray())[0]),Convert.ToInt16(dr["fieldindispstyletxt"].ToString().Split("|".ToCharArray())[1]),dtype,fielddata);
 					break;
 				}
 				case 2:
@@ -2328,7 +2328,7 @@ namespace SYVIZA.WorkFlow.UI
 				case 6:
 				case 7:
 				{
-					option=option+this.GetLoopOptionStr((int)Convert.ToInt16(dr["fieldindispstyletxt"].ToString().Split("|".ToCharArray())[0]),(int)Convert.ToInt16(dr["fieldindispstyletxt"].ToString().Split("|".ToCharArray())[1]),dtype,fielddata);
+					option=option+this.GetLoopOptionStr(Convert.ToInt16(dr["fieldindispstyletxt"].ToString().Split("|".ToCharArray())[0]),Convert.ToInt16(dr["fieldindispstyletxt"].ToString().Split("|".ToCharArray())[1]),dtype,fielddata);
 					break;
 				}
 				case 8:

@@ -96,7 +96,7 @@ namespace SYVIZA.WorkFlow.UI
 
 				string sqlField="select * from T_E_App_Fieldinfo where tablename='"+SqlText(tmpTable)+"' order by Fieldodr";
 
-				string Err = CheckSav( tmpTable, sqlField, trans, tmpInt, 1, "" );
+				string Err = CheckSave( tmpTable, sqlField, trans, tmpInt, 1, "" );
 
 				if( Err != "" ) throw new ArgumentException( Err );
 
@@ -360,7 +360,7 @@ namespace SYVIZA.WorkFlow.UI
 			
 				sqlVal="select * from T_E_App_Fieldinfo where tablename='"+SqlText(tmpTable)+"' order by Fieldodr";
 
-				string Err = CheckSav( tmpTable, sqlVal, trans, tmpInt, 2, rowID );
+				string Err = CheckSave( tmpTable, sqlVal, trans, tmpInt, 2, rowID );
 				if( Err != "" ) throw new ArgumentException( Err );
 			
 				myReader = SYVIZA.DB.DAC.ExecuteReader( trans, CommandType.Text, sqlVal );
@@ -667,12 +667,12 @@ namespace SYVIZA.WorkFlow.UI
 			return (myStr);
 		}
 
-		private string CheckSav( string tablename, string sqlval, IDbTransaction Tran, int iCount, int SaveStyle, string rowID )
+		private string CheckSave( string tablename, string sqlval, IDbTransaction Tran, int iCount, int SaveStyle, string rowID )
 		{
 			string sqlKey = "select * from " + tablename + " where 1=1 ";
-			string videKey = "";
-			string sqlVide = "select * from " + tablename + " where 1=2 ";
-			string videCount = "";
+			string keyFilter = "";
+			string sqlRepeat = "select * from " + tablename + " where 1=2 ";
+			string repeatFields = "";
 			IDataReader DataRead = SYVIZA.DB.DAC.ExecuteReader( Tran, CommandType.Text, sqlval );
 			while( DataRead.Read() )
 			{
@@ -683,31 +683,31 @@ namespace SYVIZA.WorkFlow.UI
 					{
 						if( SaveStyle == 1 )
 						{
-							videKey = videKey + " and " + DataRead["fieldname"] + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString())[0]) + "'";
+							keyFilter = keyFilter + " and " + DataRead["fieldname"] + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString())[0]) + "'";
 						}
 						else if( SaveStyle == 2 )
 						{
-							videKey = videKey + " and (" + DataRead["fieldname"] + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString())[0]) + "' and autoid<>" + SqlNumber(rowID) + ")";
+							keyFilter = keyFilter + " and (" + DataRead["fieldname"] + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString())[0]) + "' and autoid<>" + SqlNumber(rowID) + ")";
 						}
 					}
 					if( strPros[6] == "1" )
 					{
 						if( SaveStyle == 1 )
 						{
-							sqlVide = sqlVide + " or " + DataRead["fieldname"].ToString() + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString()) [0])+ "'";
+							sqlRepeat = sqlRepeat + " or " + DataRead["fieldname"].ToString() + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString()) [0])+ "'";
 						}
 						else if( SaveStyle == 2 )
 						{
-							sqlVide = sqlVide + " or (" + DataRead["fieldname"].ToString() + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString())[0]) + "' and autoid<>" + SqlNumber(rowID) + ")";
+							sqlRepeat = sqlRepeat + " or (" + DataRead["fieldname"].ToString() + "='" + SqlText(Page.Request.Form.GetValues("input"+iCount.ToString()+DataRead["Fieldodr"].ToString())[0]) + "' and autoid<>" + SqlNumber(rowID) + ")";
 						}
-						videCount += DataRead["fieldname"].ToString() + ",";
+						repeatFields += DataRead["fieldname"].ToString() + ",";
 					}
 				}
 			}
 			DataRead.Close();
-			sqlKey += videKey;
+			sqlKey += keyFilter;
 			DataRead = SYVIZA.DB.DAC.ExecuteReader( Tran, CommandType.Text, sqlKey );
-			if( DataRead.Read() && videKey != "" )
+			if( DataRead.Read() && keyFilter != "" )
 			{
 				DataRead.Close();
 				return "表单" + tablename + "关键字重复,请检查后重新输入！";
@@ -715,11 +715,11 @@ namespace SYVIZA.WorkFlow.UI
 			else
 			{
 				DataRead.Close();
-				DataRead = SYVIZA.DB.DAC.ExecuteReader( Tran, CommandType.Text, sqlVide );
+				DataRead = SYVIZA.DB.DAC.ExecuteReader( Tran, CommandType.Text, sqlRepeat );
 				if( DataRead.Read() )
 				{
 					DataRead.Close();
-					return "表单" + tablename + "的" + videCount + "字段不允许重复!";
+					return "表单" + tablename + "的" + repeatFields + "字段不允许重复!";
 				}
 				else
 				{

@@ -85,7 +85,7 @@ namespace SYVIZA.WorkFlow.Engine
 
             //获取数据DataSet，先获取流程实体DataSet，
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             //替换转移条件中的Exclusive Or项目。
            	conditionText = conditionText.Replace("xor","not or");
@@ -127,7 +127,7 @@ namespace SYVIZA.WorkFlow.Engine
             {
                 //获取数据DataSet，先获取流程实体DataSet，
                 Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-                Package package = new Package((Node)XPDLNode);
+                Package package = new Package(XPDLNode);
 
                 //替换转移条件中的Exclusive Or项目。
                 conditionText = conditionText.Replace("xor", "not or");
@@ -232,7 +232,7 @@ namespace SYVIZA.WorkFlow.Engine
             MonitorEngine me = new MonitorEngine();
 
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
             WorkflowProcess wp =  package.GetWorkflowProcesses().GetWorkflowProcessById(instance.WorkFlowProcessID);
 
             Activity act = package.GetWorkflowProcesses().GetWorkflowProcessById(instance.WorkFlowProcessID).GetActivities().GetActivityById(task.ActivityID);
@@ -270,8 +270,8 @@ namespace SYVIZA.WorkFlow.Engine
 				//判断是否通过或不通过
 				bool pass=false;
 				bool notpass=false;
-				float ap=(float)countApprove/(float)countTotle;
-				float aa=(float)countReject/(float)countTotle;
+				float ap=(float)countApprove/countTotle;
+				float aa=(float)countReject/countTotle;
 				float ac=(PerCount != "") ? Convert.ToInt16(PerCount)/100f : 0;
                 if (PerCount != "")
                 {
@@ -558,7 +558,7 @@ namespace SYVIZA.WorkFlow.Engine
  
 
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
             WorkflowProcess wp =  package.GetWorkflowProcesses().GetWorkflowProcessById(instance.WorkFlowProcessID);
 
             Activity act = package.GetWorkflowProcesses().GetWorkflowProcessById(instance.WorkFlowProcessID).GetActivities().GetActivityById(task.ActivityID);
@@ -589,8 +589,8 @@ namespace SYVIZA.WorkFlow.Engine
                     //判断是否通过或不通过
                     bool pass = false;
                     bool notpass = false;
-                    float ap = (float)countApprove / (float)countTotle;
-                    float aa = (float)countReject / (float)countTotle;
+                    float ap = (float)countApprove / countTotle;
+                    float aa = (float)countReject / countTotle;
                     float ac = (PerCount != "") ? Convert.ToInt16(PerCount) / 100f : 0;
                     if (PerCount != "")
                     {
@@ -938,7 +938,7 @@ namespace SYVIZA.WorkFlow.Engine
             try
             {
                 Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-                Package package = new Package((Node)XPDLNode);
+                Package package = new Package(XPDLNode);
                 Activity act = package.GetWorkflowProcesses().GetWorkflowProcessById(instance.WorkFlowProcessID).GetActivities().GetActivityById(task.ActivityID);
                 ArrayList arrCondition = new ArrayList();
                 EngineConditionType cType = EngineConditionType.Split;
@@ -1105,7 +1105,7 @@ namespace SYVIZA.WorkFlow.Engine
             connection.Open();//建立数据连接
             IDbTransaction trans=connection.BeginTransaction();
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             IList arr = package.GetWorkflowProcesses().GetWorkflowProcessById(instance.WorkFlowProcessID).GetActivities().GetActivities();
             Activity act = null;
@@ -1635,7 +1635,7 @@ namespace SYVIZA.WorkFlow.Engine
             //在WFT_DealUser实体表找人
             string performer = activity.GetPerformer();
             string performerType = "";
-            string perfromerValue = "";
+            string performerValue = "";
 
             if (performer == "1|1")
                 nameArr.Add(instance.CreateUser);
@@ -1645,8 +1645,8 @@ namespace SYVIZA.WorkFlow.Engine
                 //如果执行者类型不是What You See Is What You Get
                 string[] performerDef = performer.Split("|".ToCharArray());
                 performerType = performerDef[0];
-                perfromerValue = performerDef[1];
-                string[] myPerformer = perfromerValue.Split(",".ToCharArray());
+                performerValue = performerDef[1];
+                string[] myPerformer = performerValue.Split(",".ToCharArray());
 
                 //解析执行者中的人列表
                 ArrayList arr = new ArrayList();
@@ -1703,7 +1703,7 @@ namespace SYVIZA.WorkFlow.Engine
             //在WFT_DealUser实体表找人
             string performer = activity.GetPerformer();
             string performerType = "";
-            string perfromerValue = "";
+            string performerValue = "";
 
             if (performer == "1|1")
                 nameArr.Add(instance.CreateUser);
@@ -1713,8 +1713,8 @@ namespace SYVIZA.WorkFlow.Engine
                 //如果执行者类型不是What You See Is What You Get
                 string[] performerDef = performer.Split("|".ToCharArray());
                 performerType = performerDef[0];
-                perfromerValue = performerDef[1];
-                string[] myPerformer = perfromerValue.Split(",".ToCharArray());
+                performerValue = performerDef[1];
+                string[] myPerformer = performerValue.Split(",".ToCharArray());
 
                 //解析执行者中的人列表
                 ArrayList arr = new ArrayList();
@@ -1772,7 +1772,7 @@ namespace SYVIZA.WorkFlow.Engine
             Activity activity = GetActivityByID(instance, task.ActivityID);
             string performer = activity.GetPerformer();
             string performerType = "";
-            string perfromerValue = "";
+            string performerValue = "";
 
             if (performer == "1|1")
                 nameArr.Add(instance.CreateUser);
@@ -1782,8 +1782,8 @@ namespace SYVIZA.WorkFlow.Engine
                 //如果执行者类型不是What You See Is What You Get
                 string[] performerDef = performer.Split("|".ToCharArray());
                 performerType = performerDef[0];
-                perfromerValue = performerDef[1];
-                string[] myPerformer = perfromerValue.Split(",".ToCharArray());
+                performerValue = performerDef[1];
+                string[] myPerformer = performerValue.Split(",".ToCharArray());
 
                 //解析执行者中的人列表
                 ArrayList arr = new ArrayList();
@@ -1841,7 +1841,7 @@ namespace SYVIZA.WorkFlow.Engine
             Activity activity = GetActivityByID(instance, task.ActivityID);
             string performer = activity.GetPerformer();
             string performerType = "";
-            string perfromerValue = "";
+            string performerValue = "";
 
             if (performer == "1|1")
                 nameArr.Add(instance.CreateUser);
@@ -1851,8 +1851,8 @@ namespace SYVIZA.WorkFlow.Engine
                 //如果执行者类型不是What You See Is What You Get
                 string[] performerDef = performer.Split("|".ToCharArray());
                 performerType = performerDef[0];
-                perfromerValue = performerDef[1];
-                string[] myPerformer = perfromerValue.Split(",".ToCharArray());
+                performerValue = performerDef[1];
+                string[] myPerformer = performerValue.Split(",".ToCharArray());
 
                 //解析执行者中的人列表
                 ArrayList arr = new ArrayList();
@@ -1908,7 +1908,7 @@ namespace SYVIZA.WorkFlow.Engine
             ArrayList nameArr = new ArrayList();
             string performer = activity.GetPerformer();
             string performerType = "";
-            string perfromerValue = "";
+            string performerValue = "";
 
             if (performer == "1|1")
                 nameArr.Add(instance.CreateUser);
@@ -1916,8 +1916,8 @@ namespace SYVIZA.WorkFlow.Engine
             {
                 string[] performerDef = performer.Split("|".ToCharArray());
                 performerType = performerDef[0];
-                perfromerValue = performerDef[1];
-                string[] myPerformer = perfromerValue.Split(",".ToCharArray());
+                performerValue = performerDef[1];
+                string[] myPerformer = performerValue.Split(",".ToCharArray());
 
                 //解析执行者中的人列表
                 ArrayList arr = new ArrayList();
@@ -3016,13 +3016,13 @@ namespace SYVIZA.WorkFlow.Engine
             //这是判断不是开始任务的处理循环边框
                 string performer = activity.GetPerformer();
                 string performerType = "";
-                string perfromerValue = "";
+                string performerValue = "";
 
                 //如果执行者类型不是What You See Is What You Get
                 string[] performerDef = performer.Split("|".ToCharArray());
                 performerType = performerDef[0];
-                perfromerValue = performerDef[1];
-                string[] myPerformer = perfromerValue.Split(",".ToCharArray());
+                performerValue = performerDef[1];
+                string[] myPerformer = performerValue.Split(",".ToCharArray());
 
                 //解析执行者中的人列表
                 ArrayList arr = new ArrayList();
@@ -3065,7 +3065,7 @@ namespace SYVIZA.WorkFlow.Engine
         {
             //将工作流开始的人员找出来，如果不配置开始任务的人员的话，工作流将不能启动，该方法与LaunchWorkFlow方法功能相似，但不启动流程
             Node XPDLNode = NodeFactory.CreateNodeFromText(XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             IList arr = package.GetWorkflowProcesses().GetWorkflowProcessById(workFlowProcessID).GetActivities().GetActivities();
             Activity act = null;
@@ -3221,7 +3221,7 @@ namespace SYVIZA.WorkFlow.Engine
         {
 
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             ArrayList conditionArray = new ArrayList();
             conditionArray = GetCondition(instance, task, EngineConditionType.Join);
@@ -3247,7 +3247,7 @@ namespace SYVIZA.WorkFlow.Engine
         {
 
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             ArrayList conditionArray = new ArrayList();
             conditionArray = GetCondition(instance, activity, EngineConditionType.Join);
@@ -3272,7 +3272,7 @@ namespace SYVIZA.WorkFlow.Engine
         public ArrayList GetNextActivity(Instance instance, Task task)
         {
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             ArrayList conditionArray = new ArrayList();
             EngineConditionType condition = EngineConditionType.Split;
@@ -3298,7 +3298,7 @@ namespace SYVIZA.WorkFlow.Engine
         public ArrayList GetNextActivity(Instance instance, Activity activity)
         {
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             ArrayList conditionArray = new ArrayList();
             EngineConditionType condition=EngineConditionType.Split;
@@ -3329,7 +3329,7 @@ namespace SYVIZA.WorkFlow.Engine
             if(activity.GetExtendedAttributes().GetExtendedAttributeByName("ActivityType").GetValue()!="End")
             {
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             ArrayList conditionArray = new ArrayList();
             EngineConditionType condition=EngineConditionType.Split;
@@ -3383,7 +3383,7 @@ namespace SYVIZA.WorkFlow.Engine
             if(activity.GetExtendedAttributes().GetExtendedAttributeByName("ActivityType").GetValue()!="Start")
             {
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             ArrayList conditionArray = new ArrayList();
             EngineConditionType condition=EngineConditionType.Join;
@@ -3435,7 +3435,7 @@ namespace SYVIZA.WorkFlow.Engine
         public ArrayList GetCondition(Instance instance, Task task,EngineConditionType conditionType)
         {
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             ArrayList arr=new ArrayList();
 
@@ -3476,7 +3476,7 @@ namespace SYVIZA.WorkFlow.Engine
         public ArrayList GetCondition(Instance instance, Activity activity, EngineConditionType conditionType)
         {
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             ArrayList arr=new ArrayList();
 
@@ -3539,7 +3539,7 @@ namespace SYVIZA.WorkFlow.Engine
         public ArrayList GetInstanceTable(Instance instance)
         {
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             IList arr = package.GetWorkflowProcesses().GetWorkflowProcessById(instance.WorkFlowProcessID).GetExtendedAttributes().GetExtendedAttributeByName("TableForms").GetNodes();
             string tempStr = "";
@@ -3561,7 +3561,7 @@ namespace SYVIZA.WorkFlow.Engine
         public ArrayList GetInstanceTableWithID(Instance instance)
         {
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
 
             IList arr = package.GetWorkflowProcesses().GetWorkflowProcessById(instance.WorkFlowProcessID).GetExtendedAttributes().GetExtendedAttributeByName("TableForms").GetNodes();
             string tempStr = "";
@@ -3584,7 +3584,7 @@ namespace SYVIZA.WorkFlow.Engine
         public Activity GetActivityByID(Instance instance, string activityID)
         {
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
             return package.GetWorkflowProcesses().GetWorkflowProcessById(instance.WorkFlowProcessID).GetActivities().GetActivityById(activityID);
         }
         #endregion
@@ -3599,7 +3599,7 @@ namespace SYVIZA.WorkFlow.Engine
         private ArrayList GetActualParamValue(Instance instance, Activity activity)
         {
             Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(instance.XPDL);
-            Package package = new Package((Node)XPDLNode);
+            Package package = new Package(XPDLNode);
             Implementation imn = (Implementation)activity.GetActivityType();
             IList arrTool = (IList)imn.GetImplementation();
             IList actualParams = ((Tool)arrTool[0]).GetActualParameters().GetActualParameters();
@@ -3631,17 +3631,17 @@ namespace SYVIZA.WorkFlow.Engine
         private void SendMail(ArrayList ilistUser,string mailTitle,string mailBody)
 		{
 			//组织收件人地址
-					string resipent="";
+					string recipient="";
 					for(int i=0;i<ilistUser.Count;i++)
-						resipent=resipent+ilistUser[i].ToString()+",";
-					resipent=resipent.Substring(0,resipent.Length-1);
+						recipient=recipient+ilistUser[i].ToString()+",";
+					recipient=recipient.Substring(0,recipient.Length-1);
 					//修改发送消息方式
 					ClsUsers tempusers = new ClsUsers();
 					tempusers.Delimiter = ",";
 					ClsUser muser = new ClsUser();
 					ClsMail mymail = new ClsMail();
 					ClsUsers tempusers1 = new ClsUsers();
-					tempusers1.ExtraInfoString=tempusers.CombineExtraInfo(resipent, 1);
+					tempusers1.ExtraInfoString=tempusers.CombineExtraInfo(recipient, 1);
 					tempusers1.ExplodeExtraInfo();
 					muser.ConStr=ApplicationConfiguration.ConnectionString;
 					mymail.Receiver = tempusers1;
@@ -3663,7 +3663,7 @@ namespace SYVIZA.WorkFlow.Engine
 		{
 			XmlDocument xml=task.Instance.XPDL;
 			Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(xml);
-			Package package = new Package((Node)XPDLNode);
+			Package package = new Package(XPDLNode);
 			DataInstance di=Utility.GetInstanceData(task.InstanceID);
 			string wfProcessID =di.Tables["T_E_WF_Instance"].Rows[0]["WorkFlowProcessID"].ToString();
 			WorkflowProcess wf=package.GetWorkflowProcesses().GetWorkflowProcessById(wfProcessID);
@@ -3715,7 +3715,7 @@ namespace SYVIZA.WorkFlow.Engine
 		{
 			XmlDocument xml=task.Instance.XPDL;
 			Node XPDLNode = NodeFactory.CreateNodeFromXmlDocument(xml);
-			Package package = new Package((Node)XPDLNode);
+			Package package = new Package(XPDLNode);
 			DataInstance di=Utility.GetInstanceData(task.InstanceID);
 			string wfProcessID =di.Tables["T_E_WF_Instance"].Rows[0]["WorkFlowProcessID"].ToString();
 			WorkflowProcess wf=package.GetWorkflowProcesses().GetWorkflowProcessById(wfProcessID);

@@ -281,16 +281,16 @@ namespace SYVIZA.WorkFlow.Engine
 		public ArrayList OnEndTask()
 		{
 			ArrayList onDealTask=new ArrayList();
-			DriverEngine drivEngin = new DriverEngine();
-			onDealTask = drivEngin.CheckNextTask(instance,this);
+			DriverEngine driverEngine = new DriverEngine();
+			onDealTask = driverEngine.CheckNextTask(instance,this);
 			return onDealTask;
 		}
 
 		public ArrayList OnEndTask(IDbTransaction trans)
 		{
 			ArrayList onDealTask=new ArrayList();
-			DriverEngine drivEngin = new DriverEngine();
-			onDealTask = drivEngin.CheckNextTask(instance,this,trans);
+			DriverEngine driverEngine = new DriverEngine();
+			onDealTask = driverEngine.CheckNextTask(instance,this,trans);
 			return onDealTask;
 		}
 	}
